@@ -57,6 +57,7 @@ namespace TReX
 	public class Session : SessionItem
 	{
 
+		public const string XPATH_SESSION       = "session";
 		public const string XPATH_NAME          = "name";
 		public const string XPATH_USERFIELDLIST = "userfieldlist";
 		public const string XPATH_USERFIELD     = "userfield";

@@ -5,8 +5,6 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Windows.Forms;
 using System.Collections.Generic;
-using flexcontrol = Brilator.Tango.processcontrol;
-using FlexPlugin;
 
 
 namespace TReX

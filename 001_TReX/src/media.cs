@@ -12,7 +12,10 @@ namespace TReX
         public enum OutputRange
         {
             A,
-            B
+            B,
+            NORMAL = A,
+            range1 = A,
+            SUFFIXED = B
         }
 
         private String m_fileName;

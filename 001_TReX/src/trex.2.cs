@@ -1,6 +1,5 @@
 namespace TReX
 {
-    using FlexControl;
     using FlexGUI;
     using FlexPlugIn;
     using NLog;
@@ -28,7 +27,7 @@ namespace TReX
         public bool m_b_closing;
         public FlexPlugInAudioMatrix m_audioMatrix;
         public IODeviceList m_deviceList;
-        public FlexGUI.FlexGUI m_flexGUI;
+        public global::FlexGUI.FlexGUI m_flexGUI;
         public Control m_ctlFlexGUIParent;
         public FlexPlugInTReX m_flexPlugInTReX;
         public int m_frequency;
@@ -731,11 +730,11 @@ namespace TReX
 
                         if (tracingIter.MoveNext())
                         {
-                            m_flexGUI = new FlexGUI.FlexGUI(flexGUIIter, tracingIter);
+                            m_flexGUI = new global::FlexGUI.FlexGUI(flexGUIIter, tracingIter);
                         }
                         else
                         {
-                            m_flexGUI = new FlexGUI.FlexGUI(flexGUIIter, null);
+                            m_flexGUI = new global::FlexGUI.FlexGUI(flexGUIIter, null);
                         }
 
                         if (m_flexGUI == null)

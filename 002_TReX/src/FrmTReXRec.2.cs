@@ -6,9 +6,7 @@ using System.Text.RegularExpressions;
 using System.Diagnostics;
 using FlexInterop;
 using FlexPlugIn;
-using FlexControl;
 using TReX;
-using flexgui;
 using tccp;
 using tuclib.src;
 
@@ -492,6 +490,104 @@ namespace TReX
                 m_trex.ExceptionError(e);
             }
             return false;
+        }
+
+        /// <summary>
+        /// Reads the session definition for the current number of channels from the
+        /// &lt;sessiondefinition&gt;&lt;session&gt; element (userfield and channelfield elements)
+        /// of the file. Without that file every channel gets its default field.
+        /// </summary>
+        private SessionDefinition ReadSessionDefinition(string file)
+        {
+            logger.Trace("Reading the session definition from " + file);
+            SessionDefinition sessionDefinition = new SessionDefinition(m_trex.m_channels);
+            try
+            {
+                System.Xml.XPath.XPathNodeIterator iter = null;
+                if (File.Exists(file))
+                {
+                    iter = new System.Xml.XPath.XPathDocument(file).CreateNavigator().Select(SessionDefinition.XPATH_SESSIONDEFINITION + "/" + SessionDefinition.XPATH_SESSION);
+                    if (!iter.MoveNext())
+                    {
+                        iter = null;
+                    }
+                }
+                sessionDefinition.Read(iter);
+            }
+            catch (Exception e)
+            {
+                m_trex.ExceptionError(e);
+            }
+            return sessionDefinition;
+        }
+
+        /// <summary>
+        /// Writes the session definition to trex_session_definition.xml, as ReadSessionDefinition
+        /// reads it.
+        /// </summary>
+        private void SaveSessionDefinition(SessionDefinition sessionDefinition)
+        {
+            logger.Trace("Saving the session definition");
+            try
+            {
+                using (System.Xml.XmlTextWriter tw = new System.Xml.XmlTextWriter(TReX.CONFIGFILE_SESSION_DEFINITION, System.Text.Encoding.UTF8))
+                {
+                    tw.Formatting = System.Xml.Formatting.Indented;
+                    tw.WriteStartDocument();
+                    tw.WriteStartElement(SessionDefinition.XPATH_SESSIONDEFINITION);
+                    tw.WriteStartElement(SessionDefinition.XPATH_SESSION);
+                    sessionDefinition.Save(tw);
+                    tw.WriteEndElement();
+                    tw.WriteEndElement();
+                    tw.WriteEndDocument();
+                }
+            }
+            catch (Exception e)
+            {
+                m_trex.ExceptionError(e);
+            }
+        }
+
+        /// <summary>
+        /// Brings the window in line with the session definition: the monitor choices (off, each
+        /// live channel, then the recorded file of each named track as the negative channel) with
+        /// the saved stereoOutChannel selected and routed, the session tree and the split controls.
+        /// </summary>
+        private void UpdateGUI2SessionDefinition()
+        {
+            logger.Trace("Update the GUI to the session definition");
+            try
+            {
+                cboOutputChannel.SelectedIndexChanged -= cboOutputChannel_SelectedIndexChanged;
+                cboOutputChannel.Items.Clear();
+                cboOutputChannel.Items.Add(new TaggedItem(tag: 0, text: "Monitoring off"));
+                for (int i = 1; i <= m_trex.m_channels; i++)
+                {
+                    cboOutputChannel.Items.Add(new TaggedItem(tag: i, text: "Channel " + i));
+                }
+                for (int i = 1; m_sessionDefinition != null && i <= m_trex.m_channels && i <= m_sessionDefinition.ChannelFieldList.Count; i++)
+                {
+                    object track = ((SessionFieldDefinition)m_sessionDefinition.ChannelFieldList[i - 1]).DefaultValue;
+                    if (track != null && "" != track.ToString())
+                    {
+                        cboOutputChannel.Items.Add(new TaggedItem(tag: -i, text: "Recorded " + track));
+                    }
+                }
+                int index = m_trex.m_flexGUI.GetVariableIntValue("stereoOutChannel");
+                cboOutputChannel.SelectedIndex = (index > 0 && index < cboOutputChannel.Items.Count) ? index : 0;
+                cboOutputChannel.SelectedIndexChanged += cboOutputChannel_SelectedIndexChanged;
+                if (m_trex.m_audioMatrix != null)
+                {
+                    PrepareToSwitchMonitor(true, false);
+                }
+
+                FillTreeViewWithDummyRecording();
+                ShowOrHideExportSRControls();
+            }
+            catch (Exception e)
+            {
+                m_trex.ExceptionError(e);
+            }
         }
 
         #endregion Session Template        

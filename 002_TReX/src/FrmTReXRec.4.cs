@@ -954,6 +954,9 @@ namespace TReX
         #endregion
 
         #region WebServer
+        // Log file of the web server (loggingLewis), in the working directory
+        private const string LOGGINGFILE_LEWIS = "trex_lewis_log.txt";
+
         public void RestartLewis(bool b_checkSetting)
         {
             try

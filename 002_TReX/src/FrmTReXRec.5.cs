@@ -247,6 +247,126 @@ namespace TReX
             }
         }
 
+        #region Timers
+
+        /// <summary>
+        /// Shows the time and date in the status bar and the time as the "Current time".
+        /// </summary>
+        private void m_dateTimeTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                string time = m_trex.GetTimeString();
+                toolStripStatusTime.Text = time;
+                toolStripStatusDate.Text = DateTime.Today.ToString("yyyy-MM-dd");
+                lblTimeNow.Text = time;
+            }
+            catch (Exception exc)
+            {
+                logger.ErrorException(exc.Message, exc);
+            }
+        }
+
+        /// <summary>
+        /// Shows the free space of the drive that holds the data directory.
+        /// </summary>
+        private void m_HDTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                string dataDirectory = Path.GetFullPath(m_trex.m_flexGUI.GetVariableStringValue("dataDirectoryTemplate").Replace("\\\\", "\\"));
+                DriveInfo drive = new DriveInfo(Path.GetPathRoot(dataDirectory));
+                toolStripStatusHD.Text = "Free HD=" + m_trex.FileSize(drive.AvailableFreeSpace);
+            }
+            catch (Exception exc)
+            {
+                logger.ErrorException(exc.Message, exc);
+            }
+        }
+
+        /// <summary>
+        /// Every 500 ms while recording: the recording offset and the length of the audio files
+        /// advance by the time since the last tick, and are shown.
+        /// </summary>
+        private void m_recordTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                DateTime now = DateTime.Now;
+                double elapsed = (now - m_referenceTimer).TotalMilliseconds;
+                m_referenceTimer = now;
+                if (WeAreRecording)
+                {
+                    m_referenceMS += elapsed;
+                    m_audiofileMS += elapsed;
+                }
+                VisualizeRecordingTimespan();
+            }
+            catch (Exception exc)
+            {
+                logger.ErrorException(exc.Message, exc);
+            }
+        }
+
+        /// <summary>
+        /// Every second while paused: the pause time, which Session.Save subtracts from the
+        /// recording time, grows by a second and is shown.
+        /// </summary>
+        private void m_pauseTimer_Tick(object sender, EventArgs e)
+        {
+            try
+            {
+                if (WeAreRecording && m_recording != null)
+                {
+                    m_recording.PauseSubtractSeconds++;
+                }
+                VisualizeRecordingTimespan();
+            }
+            catch (Exception exc)
+            {
+                logger.ErrorException(exc.Message, exc);
+            }
+        }
+
+        /// <summary>
+        /// Shows the recording offset (lblTimestampOffset) and the length of the audio files
+        /// (lblTimestamp), and the recording status: recording with its time, paused with the
+        /// pause time, or idle.
+        /// </summary>
+        private void VisualizeRecordingTimespan()
+        {
+            // Also called from the audio matrix events
+            if (InvokeRequired)
+            {
+                BeginInvoke((MethodInvoker)delegate() { VisualizeRecordingTimespan(); });
+                return;
+            }
+            try
+            {
+                string offset = m_trex.GetTimeSpanString((int)m_referenceMS);
+                lblTimestampOffset.Text = offset;
+                lblTimestamp.Text = m_trex.GetTimeSpanString((int)m_audiofileMS);
+                if (WeAreRecording && m_recordTimer.Enabled)
+                {
+                    m_frmRecordStatus.SetStatus(System.Drawing.Color.Red, System.Drawing.Color.White, "Recording " + offset);
+                }
+                else if (WeAreRecording && m_pauseTimer.Enabled)
+                {
+                    m_frmRecordStatus.SetStatus(m_recordingState == RECORDING_STATE.RECORDING_PAUSE_VOX ? System.Drawing.Color.Blue : System.Drawing.Color.Orange, System.Drawing.Color.White, "Pause " + m_trex.GetTimeSpanString(m_recording.PauseSubtractSeconds * 1000));
+                }
+                else
+                {
+                    m_frmRecordStatus.SetStatus(System.Drawing.Color.Black, System.Drawing.Color.White, "Idle");
+                }
+            }
+            catch (Exception exc)
+            {
+                logger.ErrorException(exc.Message, exc);
+            }
+        }
+
+        #endregion
+
         void m_timeLine_OnMarkerEdit(object sender, EventArgs e)
         {
             logger.Info("User requested to edit a marker");
@@ -484,6 +604,176 @@ namespace TReX
             try
             {
                 FlexPlugIn.FlexPlugInFileIO.DirectoryDump(localSessionDataDirFormat, m_trex.m_workingDir + "\\\\http\\\\session_overview.xml", "session_overview.xsl", "txs");
+            }
+            catch (Exception exc)
+            {
+                m_trex.ExceptionError(exc);
+            }
+        }
+
+        #endregion
+
+        #region Central settings
+
+        /// <summary>
+        /// Reads the central settings file (with useCentralSettings first copied from the central
+        /// folder) into m_trex.m_centralSettings. Its root element is centralcentralsettings.
+        /// </summary>
+        private void ReadCentralSettings(string file)
+        {
+            logger.Trace("Reading central settings from " + file);
+            try
+            {
+                CopyCentralFileToLocalFolder(file);
+                if (!File.Exists(file))
+                {
+                    logger.Warn("No central settings file " + file);
+                    return;
+                }
+                System.Xml.XPath.XPathNodeIterator iter = new System.Xml.XPath.XPathDocument(file).CreateNavigator().Select(CentralSettings.XPATH_CENTRALSETTINGS);
+                if (iter.MoveNext())
+                {
+                    CentralSettings centralSettings = new CentralSettings();
+                    centralSettings.Read(iter);
+                    m_trex.m_centralSettings = centralSettings;
+                }
+            }
+            catch (Exception exc)
+            {
+                m_trex.ExceptionError(exc);
+            }
+        }
+
+        /// <summary>
+        /// With useCentralSettings: the central rooms become the choices of the room name, and the
+        /// central values go into their variables.
+        /// </summary>
+        private void ApplyCentralSettings()
+        {
+            try
+            {
+                if (!m_trex.m_flexGUI.GetVariableBoolValue("useCentralSettings") || m_trex.m_centralSettings == null)
+                {
+                    return;
+                }
+                if (m_trex.m_centralSettings.RoomList != null && m_trex.m_centralSettings.RoomList.DataList != null)
+                {
+                    // Registered again with the rooms as choices; the chosen room is kept
+                    string roomName = m_trex.m_flexGUI.GetVariableStringValue(TReX.VARIABLE_ROOM_NAME);
+                    m_trex.m_flexGUI.AddVariable(TReX.VARIABLE_ROOM_NAME, "", new FlexGUI.FlexValueConfig("", "Room Name", "Choose a room name to indicate the current room.", TReX.CONFIG_CATEGORY_RECORDING_GENERAL, "combobox", new FlexGUI.ConfigData((string[])m_trex.m_centralSettings.RoomList.DataList.ToArray(typeof(string)))));
+                    m_trex.m_flexGUI.SetVariable(TReX.VARIABLE_ROOM_NAME, roomName, false, true);
+                }
+                StoreCentralSettingsInFlexGUI();
+            }
+            catch (Exception exc)
+            {
+                m_trex.ExceptionError(exc);
+            }
+        }
+
+        /// <returns>The file in the central folder (locationCentralsettingsfile), or null when
+        /// central settings are not used or no folder is set.</returns>
+        private string GetCentralFileName(string file)
+        {
+            string location = m_trex.m_flexGUI.GetVariableStringValue("locationCentralsettingsfile");
+            if (!m_trex.m_flexGUI.GetVariableBoolValue("useCentralSettings") || location == null || location.Trim() == "")
+            {
+                return null;
+            }
+            return Path.Combine(location, file);
+        }
+
+        /// <summary>
+        /// Copies the file from the central folder over the local one. When it is not there, the
+        /// alert message (alertmessageCentralsettings) is shown and the local file stays in use.
+        /// </summary>
+        private void CopyCentralFileToLocalFolder(string file)
+        {
+            try
+            {
+                string centralFile = GetCentralFileName(file);
+                if (centralFile == null)
+                {
+                    return;
+                }
+                if (!File.Exists(centralFile))
+                {
+                    string alert = m_trex.m_flexGUI.GetVariableStringValue("alertmessageCentralsettings");
+                    m_trex.ApplicationError("Central settings file not found", (alert != null && alert.Trim() != "") ? alert : "The file '" + centralFile + "' isn't found. The local file is used.");
+                    return;
+                }
+                logger.Info("Copying central file " + centralFile + " to the local folder");
+                File.Copy(centralFile, file, true);
+            }
+            catch (Exception exc)
+            {
+                m_trex.ExceptionError(exc);
+            }
+        }
+
+        /// <summary>
+        /// Copies the local file to the central folder when it differs from the one there.
+        /// </summary>
+        private void UploadLocalFileToCentralLocationIfChanges(string file)
+        {
+            try
+            {
+                string centralFile = GetCentralFileName(file);
+                if (centralFile == null || !File.Exists(file)
+                    || (File.Exists(centralFile) && File.ReadAllText(centralFile) == File.ReadAllText(file)))
+                {
+                    return;
+                }
+                logger.Info("Uploading " + file + " to " + centralFile);
+                File.Copy(file, centralFile, true);
+            }
+            catch (Exception exc)
+            {
+                m_trex.ExceptionError(exc);
+            }
+        }
+
+        /// <summary>
+        /// Stores the value of each central setting in the variable of its name, where the
+        /// recording and the background export read it.
+        /// </summary>
+        private void StoreCentralSettingsInFlexGUI()
+        {
+            CentralSettings cs = m_trex.m_centralSettings;
+            if (cs != null)
+            {
+                StoreCentralSettings(cs.RoomList, cs.CountryList, cs.ExportEnabled, cs.ExportMethod, cs.ExportSource,
+                    cs.ExportFTPServerIP, cs.ExportFTPServerPort, cs.ExportFTPmakedirectorycommand, cs.ExportFTPchangedirectorycommand,
+                    cs.ExportSMBPath, cs.ExportDirectoryTemplate, cs.ExportUser, cs.ExportPassword,
+                    cs.ExportErrorMessage, cs.ExportDisplayErrorMessageBox, cs.ExportMaxRetries);
+                StoreCentralSettingsNeededForRecordingInFlexGUI();
+            }
+        }
+
+        /// <summary>
+        /// Stores only the central file templates and the split overlap, which a recording needs.
+        /// </summary>
+        private void StoreCentralSettingsNeededForRecordingInFlexGUI()
+        {
+            CentralSettings cs = m_trex.m_centralSettings;
+            if (cs != null)
+            {
+                StoreCentralSettings(cs.MarkerFileTemplate, cs.ChannelFileTemplate, cs.ArchiveFileTemplate, cs.OverlapWhenSplitting);
+            }
+        }
+
+        private void StoreCentralSettings(params CentralSetting[] settings)
+        {
+            try
+            {
+                foreach (CentralSetting setting in settings)
+                {
+                    // A setting missing from the file has no name
+                    if (setting != null && setting.Name != null && setting.Name != "")
+                    {
+                        m_trex.m_flexGUI.SetVariable(setting.Name, (string)setting.Value, false, true);
+                    }
+                }
             }
             catch (Exception exc)
             {

@@ -11,23 +11,15 @@ using System.Timers;
 using System.Windows.Forms;
 
 using NLog;
-using ExportNLogFile;
 
 using tuclib;
 using tuclib.src;
 
-using trex.formatter;
 
 using FlexInterop;
 using FlexGUI;
-using FlexGUIHelper;
-using FlexPluginAudioMatrix;
 using FlexPlugIn;
-using FlexPluginLewis;
-using FlexPluginSystem;
-using FlexPluginTrex;
 
-using DockSample.Customization;
 
 using ftp;
 using ftpclient;

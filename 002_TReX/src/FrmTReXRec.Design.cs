@@ -7,9 +7,7 @@ using System.Windows.Forms;
 using FlexPlugIn;
 using tccp;
 using trex.src;
-using trex.src.HTTPServer;
 using tuclib.src;
-using FlexPlugIn.manage;
 
 namespace TReX
 {
@@ -451,7 +449,7 @@ namespace TReX
             this.wheVoxSplit.Minimum = 1;
             this.wheVoxSplit.MinimumAngle = -135;
             this.wheVoxSplit.Name = "wheVoxSplit";
-            this.wheVoxSplit.Range = 7D;
+            this.wheVoxSplit.Range = 7;
             this.wheVoxSplit.ShowValue = true;
             this.wheVoxSplit.Size = new System.Drawing.Size(62, 31);
             this.wheVoxSplit.TabIndex = 2;
@@ -474,7 +472,7 @@ namespace TReX
             this.wheVoxPause.Minimum = 1;
             this.wheVoxPause.MinimumAngle = -135;
             this.wheVoxPause.Name = "wheVoxPause";
-            this.wheVoxPause.Range = 7D;
+            this.wheVoxPause.Range = 7;
             this.wheVoxPause.ShowValue = true;
             this.wheVoxPause.Size = new System.Drawing.Size(62, 31);
             this.wheVoxPause.TabIndex = 1;
@@ -497,7 +495,7 @@ namespace TReX
             this.wheVoxLevel.Minimum = 0;
             this.wheVoxLevel.MinimumAngle = -135;
             this.wheVoxLevel.Name = "wheVoxLevel";
-            this.wheVoxLevel.Range = 5D;
+            this.wheVoxLevel.Range = 5;
             this.wheVoxLevel.ShowValue = true;
             this.wheVoxLevel.Size = new System.Drawing.Size(54, 31);
             this.wheVoxLevel.TabIndex = 0;
@@ -1134,7 +1132,7 @@ namespace TReX
             this.wheMonitor.Minimum = 0;
             this.wheMonitor.MinimumAngle = -135;
             this.wheMonitor.Name = "wheMonitor";
-            this.wheMonitor.Range = 3D;
+            this.wheMonitor.Range = 3;
             this.wheMonitor.ShowValue = true;
             this.wheMonitor.Size = new System.Drawing.Size(120, 16);
             this.wheMonitor.TabIndex = 26;
@@ -1302,5 +1300,115 @@ namespace TReX
             this.PerformLayout();
 
         }
+
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private System.Windows.Forms.Panel pnlMarkers;
+        private tuclib.src.GlowControl btnOrientationMain;
+        private System.Windows.Forms.Panel pnlTimeLine;
+        private tuclib.src.GlowControl btnTimeLineZoomAll;
+        private tuclib.src.GlowControl btnTimeLineZoomOut;
+        private tuclib.src.GlowControl btnTimeLineZoomIn;
+        private System.Windows.Forms.Label lblTimestamp;
+        private System.Windows.Forms.Label lblTimestampT;
+        private System.Windows.Forms.Label lblTimeNow;
+        private System.Windows.Forms.Label lblTimeNowT;
+        private System.Windows.Forms.Label lblHeaderMarkers;
+        private System.Windows.Forms.Label lblTimestampOffset;
+        private System.Windows.Forms.Panel pnlAudio;
+        private System.Windows.Forms.Panel pnlChannels;
+        private System.Windows.Forms.Panel pnlChannelsControl;
+        private System.Windows.Forms.Label label6;
+        private System.Windows.Forms.Label label4;
+        private System.Windows.Forms.Label label3;
+        private System.Windows.Forms.Label label2;
+        private trex.src.AudioControl wheVoxSplit;
+        private trex.src.AudioControl wheVoxPause;
+        private trex.src.AudioControl wheVoxLevel;
+        private System.Windows.Forms.Label lblHeaderChannels;
+        private System.Windows.Forms.Panel pnlSession;
+        private tuclib.src.GlowControl btnSessionExport;
+        private tuclib.src.GlowControl btnSessionTemplate;
+        private System.Windows.Forms.Panel pnlSessionInfo;
+        private System.Windows.Forms.TreeView trvSessionInfo;
+        private tuclib.src.GlowControl btnOrientationSession;
+        private System.Windows.Forms.Button btnDummy;
+        private System.Windows.Forms.Label lblHeaderSession;
+        private System.Windows.Forms.StatusStrip stsStatus;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusTime;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusDate;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusConnections;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusHD;
+        private System.Windows.Forms.ToolStripStatusLabel toolStripStatusExport;
+        private System.Windows.Forms.ToolStripProgressBar toolStripStatusExportProgress;
+        private System.Windows.Forms.MenuStrip mnuMain;
+        private System.Windows.Forms.ToolStripMenuItem fileToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem newSessionToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem openSessionToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem2;
+        private System.Windows.Forms.ToolStripMenuItem exportSessionToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
+        private System.Windows.Forms.ToolStripMenuItem sessionOverviewToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem4;
+        private System.Windows.Forms.ToolStripMenuItem exitToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem markerToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem addToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem substractTimestampSecondsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem9;
+        private System.Windows.Forms.ToolStripMenuItem settingsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem timelineAppearanceToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem blockMarkersToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem webInterfaceToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem openInBrowserToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem7;
+        private System.Windows.Forms.ToolStripMenuItem restartServerToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem stopServerToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem5;
+        private System.Windows.Forms.ToolStripMenuItem resetCacheToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem refreshSessionOverviewToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem viewToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem audioToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem markersTimelineToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem setupToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem interfaceToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem3;
+        private System.Windows.Forms.ToolStripMenuItem aToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem recordingToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripMenuItem6;
+        private System.Windows.Forms.ToolStripMenuItem pluginsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem sessionDefinitionToolStripMenuItem;
+        private System.Windows.Forms.ToolStripSeparator toolStripSeparator1;
+        private System.Windows.Forms.ToolStripMenuItem browseLicenseToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem helpToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem licenseToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem aboutToolStripMenuItem;
+        private System.Windows.Forms.Panel Recording;
+        private System.Windows.Forms.Label lblExportSR;
+        private System.Windows.Forms.Label label5;
+        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.ComboBox cboOutputChannel;
+        private trex.src.AudioControl wheMonitor;
+        private tuclib.src.GlowControl btnRecordingStop;
+        private tuclib.src.GlowControl btnRecordingPause;
+        private tuclib.src.GlowControl btnRecordingStart;
+        private tuclib.src.GlowControl btnRecordingSplit;
+        private System.Windows.Forms.SplitContainer spcMain;
+        private System.Windows.Forms.SplitContainer spcAudioSession;
+        private System.Windows.Forms.ToolTip tipMain;
     }
 }

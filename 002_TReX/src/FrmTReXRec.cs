@@ -10,11 +10,117 @@ using FlexInterop;
 using FlexPlugIn;
 using TReX;
 using trex.src;
+using tuclib.src;
 
 namespace TReX
 {
 	public partial class FrmTReXRec : System.Windows.Forms.Form, ISlider, IFlexPlugIn, ITReX, tuclib.src.ITimeLine, tccp.ITCCP, tccp.ITCCP_TCP
 	{
+		// Per-channel block offsets: router, LD1, limiter, LD2 (block 10*channel+1 onwards)
+		private const int BLOCK_ID_LD1 = 1;
+		private const int BLOCK_ID_LIM = 3;
+		private const int BLOCK_ID_LD2 = 4;
+		private const bool TODO_USE_OUR_OWN_FILE_READER = false;
+
+		private TReX m_trex;
+		private Session m_session;
+		private Session m_oldSession;
+		private Recording m_recording;
+		private Recording m_oldRecording;
+		private SessionDefinition m_sessionDefinition;
+		private int m_recordingTime;
+		private RECORDING_STATE m_recordingState;
+		private RECORDING_STATE m_recordingNewState;
+		private bool m_b_initializing;
+		private bool m_b_starting;
+		private bool m_b_firstInstance;
+		private System.Threading.Mutex m_instanceMutex;
+		private tccp.TCCP_TCP m_tccp;
+		private FrmRecordStatus m_frmRecordStatus;
+		private FlexPlugInLewis m_lewis;
+		private FlexPlugInAudioMatrix m_audioMatrixPlayer;
+		private bool m_b_filePreListening;
+		private ArrayList m_inputSliderList;
+
+		// VOX
+		private int[] m_voxBlocks;
+		private int m_voxLevelThreshold;
+		private int m_voxPauseTimeThreshold;
+		private int m_voxSplitTimeThreshold;
+		private bool m_b_voxPause;
+		private bool m_b_voxSplit;
+		private bool m_b_voxPerChannel;
+		private bool m_b_voxHide;
+
+		// Threads and timers
+		private System.Threading.ManualResetEvent m_reset;
+		private System.Threading.ManualResetEvent m_setNewState;
+		private System.Threading.Thread m_recordingThread;
+		private System.Threading.Thread m_threadReset;
+		private System.Windows.Forms.Timer m_dateTimeTimer;
+		private System.Windows.Forms.Timer m_HDTimer;
+		private System.Windows.Forms.Timer m_randomRecordingTimer;
+		private System.Windows.Forms.Timer m_randomMarkerTimer;
+		private System.Windows.Forms.Timer m_recordTimer;
+		private System.Windows.Forms.Timer m_pauseTimer;
+		private System.Timers.Timer m_prelistenFileTimer;
+		private int m_randomMarkerNumber;
+
+		// Recording time keeping (ms)
+		private double m_audiofileMS;
+		private double m_referenceMS;
+		private double m_referenceMSBeforeSplit;
+		private DateTime m_referenceTimer;
+		private int m_currentOverlapInMiliseconds;
+		private bool IsOverlapping { get; set; }
+		private bool WeAreRecording { get; set; }
+		private bool ExportingInBackground { get; set; }
+
+		// Background export
+		private System.Collections.Generic.Dictionary<Guid, SilentExportStatus> m_silentexports;
+		internal DateTime m_datetimeLastExport;
+
+		// Settings
+		private bool m_b_overwriteCentralsettingfiles;
+		private string m_locationCentralsettingsfile;
+		private string m_alertmessageCentralsettings;
+		private bool m_b_blockMarkerWebPause;
+		private bool m_b_blockMarkerWebStop;
+		private bool m_b_blockMarkerUserPause;
+		private bool m_b_blockMarkerUserStop;
+		private bool m_b_blockMarkerTCCPPause;
+		private bool m_b_blockMarkerTCCPStop;
+		private bool m_b_blockMarkerDefaultPause;
+		private bool m_b_blockMarkerDefaultStop;
+		private bool m_b_disableRecordingVolume;
+		private bool m_b_disableRecordingVolumeWhenRecording;
+		private bool m_b_showSessionWizard;
+		private bool m_b_showSessionWizardOnStartup;
+		private bool m_b_showMicOnEvent;
+		private bool m_b_showMicOffEvent;
+		private bool m_b_showConfirmationboxOnPauseRecording;
+		private bool m_b_showConfirmationboxOnStopRecording;
+		private bool m_b_showConfirmationboxOnSplitRecording;
+		private int m_overlapWhenSplitting;
+		private int m_markerSubstractTime { get { return m_trex.m_markerSubstractTime; } set { m_trex.m_markerSubstractTime = value; } } // one value with the menu's
+		private System.ComponentModel.CancelEventHandler m_cbo_Validating;
+		private System.Collections.Generic.Dictionary<string, object> m_sessionFieldDefinitionValues;
+		private System.Collections.Generic.Dictionary<string, object> m_channelFieldDefinitionValues;
+		private int _voxPanelHeight;
+
+		public FrmTReXRec()
+		{
+			InitializeComponent();
+			m_b_starting = true;
+			m_instanceMutex = new System.Threading.Mutex(false, "TReXRecorder", out m_b_firstInstance);
+			m_recordTimer = new System.Windows.Forms.Timer();
+			m_recordTimer.Interval = 500;
+			m_recordTimer.Tick += new EventHandler(m_recordTimer_Tick);
+			m_pauseTimer = new System.Windows.Forms.Timer();
+			m_pauseTimer.Interval = 1000;
+			m_pauseTimer.Tick += new EventHandler(m_pauseTimer_Tick);
+		}
+
 		/// <summary>
 		/// Rebuilds the whole audio matrix from saved settings: one input per configured line, a
 		/// level-detect/limiter/level-detect chain per channel, two file outputs per channel and
@@ -209,8 +315,8 @@ namespace TReX
 									blockIndexesForMonoSlider[blockIndex] = blockID + blockIndex * 10 + BLOCK_ID_LD1;
 								}
 								/* Add an input sensitivity slider for this device */
-								m_trex.AddSlider(this, m_inputSliderList, SLIDER_TYPE.BlockIdBased, objectID.ToString(), "inputVolume" + objectID.ToString(), "Input sensitivity",
-									ContentAlignment.MiddleRight, 0, 100, volume, blockIndexesForMonoSlider, line, 2, 18, pnlChannels.Width - 8, m_trex.m_imageControls, SLIDER_WIDTH_NAME);
+								m_trex.AddSlider(this, m_inputSliderList, SLIDER_TYPE.BlockIdBased, objectID.ToString(), "inputVolume" + i.ToString(), "Input sensitivity",
+									ContentAlignment.MiddleRight, 0, 100, volume, blockIndexesForMonoSlider, line, 2, 18, pnlChannels.Width - 8, m_trex.m_imageControls, SLIDER_WIDTH_NAME, false, false);
 
 								offsetY1 = 38;
 							}
@@ -231,12 +337,11 @@ namespace TReX
 							int volumeSavedSetting = m_trex.m_flexGUI.GetVariableIntValue(configVariableName);
 							// The slider is keyed by the limiter block ID, but its saved value
 							// comes from "volume<n>", where n is the running channel number across
-							// all lines counted from 1. The label uses (i - 1) * 2 + 1 and does
-							// not follow j.
+							// all lines counted from 1; the label shows the same number.
 							m_trex.AddSlider(this, m_trex.m_channelSliderList,
 								SLIDER_TYPE.BlockAndChannelIdBased, (blockID + (j * 10) + BLOCK_ID_LIM).ToString(), configVariableName,
-								"Channel " + ((i - 1) * 2 + 1), ContentAlignment.MiddleRight,
-								0, 20, volumeSavedSetting, sliderConfigurations, line, 2, (offsetY1 + (j * 20)), pnlChannels.Width - 8, null, SLIDER_WIDTH_NAME);
+								"Channel " + (m_trex.m_channels + j + 1), ContentAlignment.MiddleRight,
+								0, 20, volumeSavedSetting, sliderConfigurations, line, 2, (offsetY1 + (j * 20)), pnlChannels.Width - 8, null, SLIDER_WIDTH_NAME, false, false);
 						}
 
 						// Link modules together
@@ -381,6 +486,81 @@ namespace TReX
 			return false;
 		}
 
+		/// <summary>
+		/// The number of channels the license allows. The demo recorder is limited in recording
+		/// time, not in channels, so every license gives the maximum; without one there are none.
+		/// </summary>
+		private int GetLicensedNumberOfChannels()
+		{
+			if (m_trex.LicenseApplication == null)
+			{
+				logger.Warn("No license: no audio channels");
+				return 0;
+			}
+			return TReX.MAX_CHANNELS;
+		}
+
+		/// <summary>
+		/// Takes the "input<line>" setting apart. A line of the device list gives the device, its
+		/// input, the API type and the number of channels; "ip:port" (e.g. "127.0.0.1:5000") is a
+		/// mono network stream. deviceApi is the setting itself, empty for the default device.
+		/// Returns false, with no channels, when the setting is neither.
+		/// </summary>
+		private bool GetInputParameters(int line, out string deviceApi, out bool b_networkInput, out int apitype, out int nBlocks, out string deviceName, out string deviceIO, out string deviceIp, out int devicePort)
+		{
+			deviceApi = m_trex.m_flexGUI.GetVariableStringValue("input" + line.ToString());
+			b_networkInput = false;
+			apitype = 0;
+			nBlocks = 0;
+			deviceName = null;
+			deviceIO = null;
+			deviceIp = null;
+			devicePort = 0;
+			try
+			{
+				System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(deviceApi ?? "", @"^\s*(?<ip>\d+\.\d+\.\d+\.\d+):(?<port>\d+)\s*$");
+				if (m.Success)
+				{
+					b_networkInput = true;
+					deviceIp = m.Groups["ip"].Value;
+					devicePort = int.Parse(m.Groups["port"].Value);
+					nBlocks = 1;
+					return true;
+				}
+				if (m_trex.m_deviceList != null && m_trex.m_deviceList.DeFormatLine(true, deviceApi, out deviceName, out deviceIO, out apitype, out nBlocks))
+				{
+					return true;
+				}
+				nBlocks = 0;
+			}
+			catch (Exception e)
+			{
+				m_trex.ExceptionError(e);
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Reports an audio initialization error with the audio matrix configuration built so far
+		/// (its IO and processing block dumps) added to the information.
+		/// </summary>
+		private void ApplicationErrorWithAudioMatrixConfig(string error, string info)
+		{
+			try
+			{
+				string file = Path.GetTempFileName();
+				m_trex.m_audioMatrix.IOSerializeToFile(file);
+				info += "\r\n\r\nAudio IO configuration:\r\n" + File.ReadAllText(file);
+				m_trex.m_audioMatrix.ApfSerializeToFile(file);
+				info += "\r\n\r\nAudio processing configuration:\r\n" + File.ReadAllText(file);
+				File.Delete(file);
+			}
+			catch (Exception e)
+			{
+				logger.ErrorException("The audio matrix configuration could not be added: " + e.Message, e);
+			}
+			m_trex.ApplicationError(error, info);
+		}
 
 		private void OnMonitorVolumeChanged(object sender, System.EventArgs e)
 		{
@@ -685,6 +865,109 @@ namespace TReX
 			}
 
 			return true;
+		}
+
+		#endregion
+
+		#region ITReXFunctions
+
+		/// <summary>
+		/// Adds a marker (TCCP, plug-in, VOX and recording events) at the current time and
+		/// recording offset. The block-markers settings of its type (Web, User, TCCP; any other
+		/// type counts as Default) drop it while the recording pauses or stands still, and the
+		/// mic on/off settings drop those events. While a split overlaps, the marker also goes to
+		/// the old recording, as AddUserMarker does.
+		/// </summary>
+		public void AddMarker(string type, string id, string name, string info)
+		{
+			try
+			{
+				bool b_blockPause;
+				bool b_blockStop;
+				switch (type)
+				{
+					case TReX.MARKER_TYPE_WEB: b_blockPause = m_b_blockMarkerWebPause; b_blockStop = m_b_blockMarkerWebStop; break;
+					case TReX.MARKER_TYPE_USER: b_blockPause = m_b_blockMarkerUserPause; b_blockStop = m_b_blockMarkerUserStop; break;
+					case TReX.MARKER_TYPE_TCCP: b_blockPause = m_b_blockMarkerTCCPPause; b_blockStop = m_b_blockMarkerTCCPStop; break;
+					default: b_blockPause = m_b_blockMarkerDefaultPause; b_blockStop = m_b_blockMarkerDefaultStop; break;
+				}
+				if ((b_blockPause && (m_recordingState == RECORDING_STATE.RECORDING_PAUSE || m_recordingState == RECORDING_STATE.RECORDING_PAUSE_VOX))
+					|| (b_blockStop && (m_recordingState == RECORDING_STATE.RECORDING_IDLE || m_recordingState == RECORDING_STATE.RECORDING_STOP))
+					|| ("mic:on" == type && !m_b_showMicOnEvent) || ("mic:off" == type && !m_b_showMicOffEvent))
+				{
+					logger.Trace("Marker '" + name + "' of type " + type + " blocked in state " + m_recordingState);
+					return;
+				}
+
+				DateTime time = m_trex.GetTime();
+				m_trex.AddMarker(type, id, name, info, time, GetTimeOffset());
+				if (IsOverlapping && m_oldRecording != null)
+				{
+					m_oldRecording.MarkerList.Add(type, id, name, info, time, TimeSpan.FromMilliseconds(m_referenceMSBeforeSplit + m_currentOverlapInMiliseconds), true);
+				}
+			}
+			catch (Exception e)
+			{
+				m_trex.ExceptionError(e);
+			}
+		}
+
+		/// <summary>
+		/// Requests of the plug-in and of the web page (setparam): "record" with start, pause, stop
+		/// or split drives the recording as the buttons do; "input<n>.volume" and
+		/// "channel<n>.volume" set the input sensitivity of line n and the level of channel n.
+		/// </summary>
+		public void RemoteRequest(string name, string value)
+		{
+			// The web server and the plug-ins call from their own threads
+			if (InvokeRequired)
+			{
+				BeginInvoke((MethodInvoker)delegate() { RemoteRequest(name, value); });
+				return;
+			}
+			logger.Info("Remote request: " + name + " = " + value);
+			try
+			{
+				if ("record" == name)
+				{
+					switch (value)
+					{
+						case "start": SetRecordingState(RECORDING_STATE.RECORDING_START); break;
+						case "pause": SetRecordingState(RECORDING_STATE.RECORDING_PAUSE); break;
+						case "stop":
+							StoreCentralSettingsInFlexGUI();
+							SetRecordingState(RECORDING_STATE.RECORDING_STOP);
+							break;
+						case "split":
+							StoreCentralSettingsInFlexGUI();
+							SplitRecordingSessionWithOverlap(m_overlapWhenSplitting);
+							break;
+					}
+				}
+				// Input n is object 1000 + n; channel n's fader is its limiter block 10 * n + 1 + BLOCK_ID_LIM
+				else if (!SetSliderValue(m_inputSliderList, "input", name, value, 1, 1000))
+				{
+					SetSliderValue(m_trex.m_channelSliderList, "channel", name, value, 10, 1 + BLOCK_ID_LIM);
+				}
+			}
+			catch (Exception e)
+			{
+				m_trex.ExceptionError(e);
+			}
+		}
+
+		/// <summary>
+		/// The current offset into the recording: the time counted by the record timer plus, while
+		/// it runs, the time since its last tick.
+		/// </summary>
+		public TimeSpan GetTimeOffset()
+		{
+			double ms = m_referenceMS;
+			if (m_recordTimer.Enabled)
+			{
+				ms += (DateTime.Now - m_referenceTimer).TotalMilliseconds;
+			}
+			return TimeSpan.FromMilliseconds(ms);
 		}
 
 		#endregion

@@ -13,12 +13,10 @@ using System.Management;
 using System.Xml.Serialization;
 using FlexInterop;
 using FlexPlugIn;
-using Flexinet;
 using tuclib;
 using tuclib.src;
 using NLog;
 using tccp;
-using tuclib.PROTOCOLS;
 using trex.src;
 
 
@@ -68,9 +66,9 @@ namespace TReX
                 }
 
                 //export current recording in background
-                string[] oldFileNamesToBeExported = m_trex.GetChannelFileNamesFromSession(m_session);
+                System.Collections.ArrayList oldFileNamesToBeExported = m_trex.GetChannelFileNamesFromSession(m_session);
                 string oldMarkerFileNameToBeExported = m_trex.GetMarkerFileNameFromSession(m_session);
-                String[] oldArchiveNamesToBeExported = m_trex.GetArchiveFileNamesFromSession(m_session);
+                Dictionary<string, List<string>> oldArchiveNamesToBeExported = m_trex.GetArchiveFileNamesFromSession(m_session);
                 // The old recording and session are kept so the overlap timer can restore them and
                 // close their outputs after the overlap.
                 this.m_oldRecording = this.m_recording;
@@ -266,6 +264,7 @@ namespace TReX
                     
                     //reset timer
                     this.m_currentOverlapInMiliseconds =0;
+                    this.IsOverlapping = false;
                     overlapTimer.Stop();   
 
                     // Prepares the session again, then restarts through RecordingGo and queues

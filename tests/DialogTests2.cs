@@ -1,0 +1,289 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using tuclib.src;
+using Xunit;
+
+namespace TReX.Tests
+{
+    /// <summary>
+    /// FrmData, FrmMarker, FrmMarkerFilter and FrmRecordStatus. Modal dialogs opened by the
+    /// program's own code are answered by a timer that finds the open dialog and clicks it.
+    /// </summary>
+    public class DialogTests2
+    {
+        const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
+        static TReX NewTReX()
+        {
+            TReX trex = new TReX("Recorder", null, null, null, null, new Button(), new MenuStrip(), new Label(), null);
+            trex.NotifyErrors = false;
+            trex.m_frmInfo.Dissapear();
+            // The info window runs modal on a worker thread until Dissapear closes it; while it is
+            // open the other windows are disabled, so wait until its dialog has ended.
+            DateTime until = DateTime.Now.AddSeconds(10);
+            while ((trex.m_frmInfo.DialogResult == DialogResult.None || trex.m_frmInfo.Visible) && DateTime.Now < until)
+                System.Threading.Thread.Sleep(10);
+            return trex;
+        }
+
+        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
+        {
+            foreach (Control c in root.Controls)
+            {
+                if (c is T && (match == null || match((T)c)))
+                    return (T)c;
+                T found = Find<T>(c, match);
+                if (found != null)
+                    return found;
+            }
+            return null;
+        }
+
+        static Button Button(Control root, string text)
+        {
+            return Find<Button>(root, b => b.Text == text);
+        }
+
+        static object Field(object o, string name)
+        {
+            return o.GetType().GetField(name, ANY).GetValue(o);
+        }
+
+        /// <summary>
+        /// Answers the next modal dialog of type T once it is shown.
+        /// </summary>
+        static Timer Answer<T>(Action<T> answer) where T : Form
+        {
+            Timer timer = new Timer();
+            timer.Interval = 50;
+            timer.Tick += delegate
+            {
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.Modal);
+                if (form != null)
+                {
+                    timer.Stop();
+                    answer(form);
+                }
+            };
+            timer.Start();
+            return timer;
+        }
+
+        static FrmSessionDefinition NewSessionDefinitionForm(TReX trex, SessionDefinition definition)
+        {
+            definition.SessionFieldDefinitionList.Add(new SessionFieldDefinition("1", "room", "Room", 100, FIELD_TYPE.COMBOBOX,
+                false, false, false, 20, new ArrayList { "Room 1" }, "Room 1", "Room 1", null));
+            FrmSessionDefinition frm = new FrmSessionDefinition(trex, definition, new DataGridViewCellStyle(), new DataGridViewCellStyle());
+            frm.Show();
+            return frm;
+        }
+
+        static void ClickDataButton(FrmSessionDefinition frm)
+        {
+            DataGridView dag = (DataGridView)Field(frm, "dagSession");
+            frm.GetType().GetMethod("dagSession_CellClick", ANY).Invoke(frm, new object[] { dag, new DataGridViewCellEventArgs(8, 0) });
+        }
+
+        [Fact]
+        public void DataButton_EditsFieldChoices()
+        {
+            TReX trex = NewTReX();
+            SessionDefinition definition = new SessionDefinition(1);
+            FrmSessionDefinition frm = NewSessionDefinitionForm(trex, definition);
+
+            string shown = null;
+            using (Answer<FrmData>(d =>
+            {
+                shown = Find<TextBox>(d).Text;
+                Find<TextBox>(d).Text = "Room 1\r\n\r\n Room 2 \r\n";
+                Button(d, "OK").PerformClick();
+            }))
+            {
+                ClickDataButton(frm);
+            }
+            Assert.Equal("Room 1", shown);
+            Button(frm, "OK").PerformClick();
+
+            // Blank lines are dropped and choices trimmed; OK of the definition keeps the list.
+            SessionFieldDefinition field = (SessionFieldDefinition)definition.SessionFieldDefinitionList[0];
+            Assert.Equal(new object[] { "Room 1", "Room 2" }, field.DataList.ToArray());
+        }
+
+        [Fact]
+        public void DataButton_CancelKeepsFieldChoices()
+        {
+            TReX trex = NewTReX();
+            SessionDefinition definition = new SessionDefinition(1);
+            FrmSessionDefinition frm = NewSessionDefinitionForm(trex, definition);
+
+            using (Answer<FrmData>(d =>
+            {
+                Find<TextBox>(d).Text = "Other";
+                Button(d, "Cancel").PerformClick();
+            }))
+            {
+                ClickDataButton(frm);
+            }
+            Button(frm, "OK").PerformClick();
+
+            SessionFieldDefinition field = (SessionFieldDefinition)definition.SessionFieldDefinitionList[0];
+            Assert.Equal(new object[] { "Room 1" }, field.DataList.ToArray());
+        }
+
+        [Fact]
+        public void UserMarker_OkKeepsNameAndInfo()
+        {
+            // Behind the MetaData licence check: AddUserMarker edits and returns the marker, the
+            // refused licence only keeps it off the timeline.
+            TReX trex = NewTReX();
+            bool deleteShown = true;
+            Marker marker;
+            using (Answer<FrmMarker>(f =>
+            {
+                deleteShown = Button(f, "Delete").Visible;
+                Find<ComboBox>(f).Text = "Witness";
+                Find<TextBox>(f).Text = "enters the room";
+                Button(f, "OK").PerformClick();
+            }))
+            {
+                marker = trex.AddUserMarker(DateTime.Now, TimeSpan.FromSeconds(3));
+            }
+
+            Assert.False(deleteShown);
+            Assert.NotNull(marker);
+            Assert.Equal(TReX.MARKER_TYPE_USER, marker.Type);
+            Assert.Equal("Witness", marker.Name);
+            Assert.Equal("enters the room", marker.Info);
+        }
+
+        [Fact]
+        public void UserMarker_CancelGivesNoMarker()
+        {
+            TReX trex = NewTReX();
+            using (Answer<FrmMarker>(f =>
+            {
+                Find<ComboBox>(f).Text = "Witness";
+                Button(f, "Cancel").PerformClick();
+            }))
+            {
+                Assert.Null(trex.AddUserMarker(DateTime.Now, TimeSpan.FromSeconds(3)));
+            }
+        }
+
+        [Fact]
+        public void EditMarker_DeleteReturnsAbort()
+        {
+            TReX trex = NewTReX();
+            Marker marker = new Marker(trex, TReX.MARKER_TYPE_USER, "1", "Old", "info", DateTime.Now, TimeSpan.Zero, true);
+            FrmMarker frm = new FrmMarker(trex, marker, true, true, false, new ArrayList { "NL", "BE" }, true);
+            frm.Show();
+            Button(frm, "Delete").PerformClick();
+
+            Assert.Equal(DialogResult.Abort, frm.DialogResult);
+            Assert.Equal("Old", marker.Name);
+        }
+
+        [Fact]
+        public void EditMarker_CountryChoiceWithoutInfoKeepsInfo()
+        {
+            TReX trex = NewTReX();
+            Marker marker = new Marker(trex, TReX.MARKER_TYPE_USER, "1", "Old", "info", DateTime.Now, TimeSpan.Zero, true);
+            FrmMarker frm = new FrmMarker(trex, marker, true, true, false, new ArrayList { "NL", "BE" }, false);
+            frm.Show();
+            ComboBox cboName = Find<ComboBox>(frm);
+            cboName.SelectedIndex = cboName.Items.IndexOf("BE");
+            Button(frm, "OK").PerformClick();
+
+            Assert.Equal(DialogResult.OK, frm.DialogResult);
+            Assert.Equal("BE", marker.Name);
+            Assert.Equal("info", marker.Info);
+        }
+
+        [Fact]
+        public void MarkerFilter_OkChangesShownTypes()
+        {
+            TReX trex = NewTReX();
+            trex.m_markerFilterList.SetShown(TReX.MARKER_TYPE_USER, true);
+            trex.m_markerFilterList.SetShown("TCCP", false);
+            FrmMarkerFilter frm = new FrmMarkerFilter(trex);
+            frm.Show();
+            CheckedListBox lstTypes = Find<CheckedListBox>(frm);
+            int user = lstTypes.Items.IndexOf(TReX.MARKER_TYPE_USER);
+            int tccp = lstTypes.Items.IndexOf("TCCP");
+            Assert.True(lstTypes.GetItemChecked(user));
+            Assert.False(lstTypes.GetItemChecked(tccp));
+            lstTypes.SetItemChecked(user, false);
+            lstTypes.SetItemChecked(tccp, true);
+            Button(frm, "OK").PerformClick();
+
+            Assert.False(trex.m_markerFilterList.IsShown(TReX.MARKER_TYPE_USER));
+            Assert.True(trex.m_markerFilterList.IsShown("TCCP"));
+        }
+
+        [Fact]
+        public void MarkerFilter_CancelKeepsShownTypes()
+        {
+            TReX trex = NewTReX();
+            trex.m_markerFilterList.SetShown(TReX.MARKER_TYPE_USER, true);
+            FrmMarkerFilter frm = new FrmMarkerFilter(trex);
+            frm.Show();
+            CheckedListBox lstTypes = Find<CheckedListBox>(frm);
+            lstTypes.SetItemChecked(lstTypes.Items.IndexOf(TReX.MARKER_TYPE_USER), false);
+            Button(frm, "Cancel").PerformClick();
+
+            Assert.True(trex.m_markerFilterList.IsShown(TReX.MARKER_TYPE_USER));
+        }
+
+        [Fact]
+        public void RecordStatus_ShowsChannelStatesOfTheRecorder()
+        {
+            // The recorder reads its files from the working directory: the test output folder
+            // holds the recorder's data files.
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            // Message boxes of the start (demo notice, confirmations) are answered Yes.
+            Timer messages = new Timer();
+            messages.Interval = 100;
+            messages.Tick += delegate
+            {
+                foreach (FrmMessage m in Application.OpenForms.OfType<FrmMessage>().Where(f => f.Visible && f.Modal).ToList())
+                {
+                    m.DialogResult = DialogResult.Yes;
+                }
+            };
+            messages.Start();
+
+            FrmTReXRec rec = new FrmTReXRec();
+            try
+            {
+                rec.Show();
+                DateTime until = DateTime.Now.AddSeconds(30);
+                while ((bool)Field(rec, "m_b_starting") && DateTime.Now < until)
+                    Application.DoEvents();
+                Assert.False((bool)Field(rec, "m_b_starting"));
+
+                Form status = (Form)Field(rec, "m_frmRecordStatus");
+                Label[] cells = Find<FlowLayoutPanel>(status).Controls.OfType<Label>().ToArray();
+                Assert.NotEmpty(cells);
+                Assert.All(cells, c => Assert.Equal(Color.Black, c.BackColor));
+
+                rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_START);
+                Application.DoEvents();
+                Assert.Contains(cells, c => c.BackColor == Color.Red);
+
+                rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_STOP);
+                Application.DoEvents();
+                Assert.All(cells, c => Assert.Equal(Color.Black, c.BackColor));
+            }
+            finally
+            {
+                rec.Close();
+                messages.Stop();
+            }
+        }
+    }
+}

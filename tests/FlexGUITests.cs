@@ -1,0 +1,247 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Runtime.ExceptionServices;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using System.Xml.XPath;
+using Xunit;
+using FlexShell = global::FlexGUI.FlexGUI;
+using FlexValueConfig = global::FlexGUI.FlexValueConfig;
+using TReXCore = global::TReX.TReX;
+
+namespace TReX.Tests
+{
+    public class FlexGUITests
+    {
+        private static string ShippedConfig
+        {
+            get { return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "trex_config.xml"); }
+        }
+
+        /// <summary>Builds the shell from a configuration file the way TReX.InitializeFlexGUI does.</summary>
+        private static FlexShell Load(string configFile, Action<FlexShell> register)
+        {
+            XPathDocument doc = new XPathDocument(configFile);
+            XPathNodeIterator flexgui = doc.CreateNavigator().Select("trex/flexgui");
+            Assert.True(flexgui.MoveNext());
+            FlexShell gui = new FlexShell(flexgui, null);
+            if (register != null)
+            {
+                register(gui);
+            }
+            XPathNodeIterator global = flexgui.Current.Select("global");
+            if (global.MoveNext())
+            {
+                gui.ReadGlobalSection(global);
+            }
+            return gui;
+        }
+
+        private static string CopyOfShippedConfig()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "flexgui_" + Guid.NewGuid().ToString("N") + ".xml");
+            File.Copy(ShippedConfig, file);
+            return file;
+        }
+
+        private static void RegisterSampleFrequency(FlexShell gui)
+        {
+            gui.AddVariable("sampleFrequency", "16000", new FlexValueConfig("16000", "Sample frequency (Hz)", "", "recording-audio", "combobox", null));
+        }
+
+        [Fact]
+        public void ShippedChannelFileTemplate_ExpandsLikeGetRealFileName()
+        {
+            FlexShell gui = Load(ShippedConfig, null);
+            RuntimeHelpers.RunClassConstructor(typeof(TReXCore).TypeHandle);
+            TReXCore trex = (TReXCore)FormatterServices.GetUninitializedObject(typeof(TReXCore));
+            trex.m_flexGUI = gui;
+            trex.DeformatDateIntoVariables("2024-03-07", "date");
+            trex.DeformatTimeIntoVariables("9:05:03", "starttime");
+            gui.SetVariable("channel", "Judge", false, true);
+
+            // FrmTReXRec.GetRealFileName: stored with expansion, read back, made absolute.
+            string template = gui.GetVariableStringValue("dataDirectoryTemplate") + gui.GetVariableStringValue("channelFileTemplate") + ".mp3";
+            gui.SetVariable("channelFile1", template, true, true);
+            string fileName = new FileInfo(gui.GetVariableStringValue("channelFile1")).FullName;
+
+            Assert.Equal(Path.GetFullPath(Path.Combine("data", "2024-03-07", "2024-03-07_9h5m3s_Judge.mp3")), fileName);
+        }
+
+        [Fact]
+        public void SetVariable_Expand_ReplacesVReference_KeepsUnknownName_NoExpandKeepsText()
+        {
+            FlexShell gui = Load(ShippedConfig, null);
+            gui.SetVariable("roomname", "Room 1", false, true);
+            gui.SetVariable("empty", null, false, true);
+
+            gui.SetVariable("a", "{V:roomname}/%[empty]%[nosuch]", true, true);
+            gui.SetVariable("b", "%[roomname]", false, true);
+
+            Assert.Equal("Room 1/%[nosuch]", gui.GetVariableStringValue("a"));
+            Assert.Equal("%[roomname]", gui.GetVariableStringValue("b"));
+        }
+
+        [Fact]
+        public void UserConfigSave_ChangedValue_IsReadByNewFlexGUI()
+        {
+            string file = CopyOfShippedConfig();
+            try
+            {
+                FlexShell gui = Load(file, RegisterSampleFrequency);
+                Assert.Equal(16000, gui.GetVariableIntValue("sampleFrequency"));
+                gui.SetVariable("sampleFrequency", "44100", false, true);
+                gui.UserConfigSave();
+
+                FlexShell restarted = Load(file, RegisterSampleFrequency);
+                Assert.Equal(44100, restarted.GetVariableIntValue("sampleFrequency"));
+                Assert.Equal("./data", restarted.GetVariableStringValue("dataDirectoryTemplate"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void UserConfigSave_RemovesValueBackAtDefault_WritesNoRunTimeVariable()
+        {
+            string file = CopyOfShippedConfig();
+            try
+            {
+                FlexShell gui = Load(file, RegisterSampleFrequency);
+                gui.SetVariable("sampleFrequency", "44100", false, true);
+                gui.UserConfigSave();
+                gui.SetVariable("sampleFrequency", "16000", false, true);
+                gui.SetVariable("markerFile", "/tmp/x.txs", false, true);
+                gui.SetVariable("input1", "Other device - Line in [api 2, 2 ch]", false, true);
+                gui.UserConfigSave();
+
+                XmlDocument doc = new XmlDocument();
+                doc.Load(file);
+                Assert.Null(doc.SelectSingleNode("/trex/flexgui/global/variable[@name='sampleFrequency']"));
+                Assert.Null(doc.SelectSingleNode("/trex/flexgui/global/variable[@name='markerFile']"));
+                Assert.Equal("Other device - Line in [api 2, 2 ch]", doc.SelectSingleNode("/trex/flexgui/global/variable[@name='input1']").InnerText);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void GetVariableValues_BoolInAnyCase_IntOfTextIsZero()
+        {
+            // The recorder stores menu states with bool.ToString(), which gives "True".
+            FlexShell gui = Load(ShippedConfig, null);
+            gui.SetVariable("viewAudio", "True", false, true);
+
+            Assert.True(gui.GetVariableBoolValue("viewAudio"));
+            Assert.False(gui.GetVariableBoolValue("nosuch"));
+            Assert.Equal(0, gui.GetVariableIntValue("dataDirectoryTemplate"));
+        }
+
+        private static void RunOnSta(Action action)
+        {
+            ExceptionDispatchInfo error = null;
+            Thread thread = new Thread(() =>
+            {
+                try
+                {
+                    action();
+                }
+                catch (Exception exc)
+                {
+                    error = ExceptionDispatchInfo.Capture(exc);
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+            {
+                error.Throw();
+            }
+        }
+
+        /// <summary>
+        /// Opens Setup-style "markers" dialog through FrmTReXRec.Config, ticks "markerShowInfo" in
+        /// it and closes it with the given button.
+        /// </summary>
+        private static bool ConfigMarkers(FrmTReXRec form, string buttonName, Action<Form> inspect)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+            timer.Interval = 200;
+            timer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is global::FlexGUI.FormFlexConfig);
+                if (dialog == null)
+                {
+                    return;
+                }
+                timer.Stop();
+                inspect(dialog);
+                ((CheckBox)dialog.Controls.Find("markerShowInfo", true).Single()).Checked = true;
+                ((Button)dialog.Controls.Find(buttonName, true).Single()).PerformClick();
+            };
+            timer.Start();
+            MethodInfo config = typeof(FrmTReXRec).GetMethod("Config", BindingFlags.Instance | BindingFlags.NonPublic);
+            bool result = (bool)config.Invoke(form, new object[] { "markers", 700, 500, "Marker timeline appearance", true });
+            timer.Dispose();
+            return result;
+        }
+
+        [Fact]
+        public void Config_Cancel_ChangesNothing_OK_AppliesAndSaves()
+        {
+            string configFile = Path.GetFullPath(TReXCore.CONFIGFILE_CONFIG);
+            string original = File.ReadAllText(configFile);
+            RunOnSta(() =>
+            {
+                FrmTReXRec form = new FrmTReXRec();
+                try
+                {
+                    form.Show();
+                    FieldInfo trexField = typeof(FrmTReXRec).GetField("m_trex", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                    DateTime until = DateTime.Now.AddSeconds(30);
+                    while (DateTime.Now < until && (trexField.GetValue(form) == null || ((TReXCore)trexField.GetValue(form)).m_timeLine == null || ((TReXCore)trexField.GetValue(form)).m_flexGUI == null))
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                    TReXCore trex = (TReXCore)trexField.GetValue(form);
+                    Assert.False(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
+
+                    bool b_listsCategoryOnly = false;
+                    Assert.False(ConfigMarkers(form, "btnCancel", dialog =>
+                        b_listsCategoryOnly = dialog.Controls.Find("markerShowTime", true).Length == 1 && dialog.Controls.Find("backcolorForms", true).Length == 0));
+                    Assert.True(b_listsCategoryOnly);
+                    Assert.False(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
+
+                    Assert.True(ConfigMarkers(form, "btnOK", dialog => { }));
+                    Assert.True(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
+                    Assert.True(trex.m_timeLine.ShowMarkerInfo);
+                }
+                finally
+                {
+                    form.Hide();
+                    form.Dispose();
+                }
+            });
+            try
+            {
+                FlexShell restarted = Load(configFile, null);
+                Assert.True(restarted.GetVariableBoolValue("markerShowInfo"));
+            }
+            finally
+            {
+                File.WriteAllText(configFile, original);
+            }
+        }
+    }
+}

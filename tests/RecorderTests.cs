@@ -1,0 +1,497 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using tuclib.src;
+using Xunit;
+
+namespace TReX.Tests
+{
+    /// <summary>
+    /// Issue 8: the recorder window's own methods, driven through one started FrmTReXRec.
+    /// </summary>
+    public class RecorderTests : IClassFixture<RecorderTests.Recorder>
+    {
+        private readonly Recorder r;
+
+        public RecorderTests(Recorder recorder)
+        {
+            r = recorder;
+        }
+
+        /// <summary>
+        /// The recorder window as Program runs it: on its own message-loop thread, in the output
+        /// folder that holds the data files. Message boxes are answered Yes and their texts kept.
+        /// </summary>
+        public sealed class Recorder : IDisposable
+        {
+            public FrmTReXRec Form;
+            public readonly List<string> Boxes = new List<string>();
+            private readonly Thread m_ui;
+
+            public Recorder()
+            {
+                Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+                ManualResetEvent created = new ManualResetEvent(false);
+                m_ui = new Thread(() =>
+                {
+                    Form = new FrmTReXRec();
+                    System.Windows.Forms.Timer boxCloser = new System.Windows.Forms.Timer();
+                    boxCloser.Interval = 100;
+                    boxCloser.Tick += delegate { CloseBoxes(); };
+                    boxCloser.Start();
+                    created.Set();
+                    Application.Run(Form);
+                });
+                m_ui.SetApartmentState(ApartmentState.STA);
+                m_ui.IsBackground = true;
+                m_ui.Start();
+                created.WaitOne();
+                if (!WaitFor(() => !Get<bool>("m_b_starting"), 60))
+                {
+                    throw new TimeoutException("The recorder did not start: " + string.Join(" | ", Boxes));
+                }
+            }
+
+            private void CloseBoxes()
+            {
+                foreach (System.Windows.Forms.Form box in Application.OpenForms.Cast<System.Windows.Forms.Form>().ToArray())
+                {
+                    if (box != Form && !box.InvokeRequired && box.Modal && box.Visible)
+                    {
+                        lock (Boxes)
+                        {
+                            Boxes.Add(Texts(box));
+                        }
+                        box.DialogResult = DialogResult.Yes;
+                    }
+                }
+            }
+
+            private static string Texts(Control control)
+            {
+                return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
+            }
+
+            public T Call<T>(Func<T> f)
+            {
+                return (T)Form.Invoke(f);
+            }
+
+            public void Do(Action a)
+            {
+                Form.Invoke(a);
+            }
+
+            public bool WaitFor(Func<bool> condition, int seconds)
+            {
+                DateTime end = DateTime.Now.AddSeconds(seconds);
+                while (DateTime.Now < end)
+                {
+                    try
+                    {
+                        if (Call(condition))
+                        {
+                            return true;
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // no window handle yet
+                    }
+                    Thread.Sleep(100);
+                }
+                return false;
+            }
+
+            private static MemberInfo Member(string name)
+            {
+                const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+                return (MemberInfo)typeof(FrmTReXRec).GetField(name, flags) ?? typeof(FrmTReXRec).GetProperty(name, flags);
+            }
+
+            /// <summary>A field or property of the window, read on its thread.</summary>
+            public T Get<T>(string name)
+            {
+                MemberInfo member = Member(name);
+                return Call(() => (T)(member is FieldInfo ? ((FieldInfo)member).GetValue(Form) : ((PropertyInfo)member).GetValue(Form)));
+            }
+
+            public void Set(string name, object value)
+            {
+                MemberInfo member = Member(name);
+                Do(() =>
+                {
+                    if (member is FieldInfo) ((FieldInfo)member).SetValue(Form, value);
+                    else ((PropertyInfo)member).SetValue(Form, value);
+                });
+            }
+
+            /// <summary>Calls a private method of the window on its thread; out values come back in args.</summary>
+            public object Run(string method, params object[] args)
+            {
+                MethodInfo info = typeof(FrmTReXRec).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                return Call(() => info.Invoke(Form, args));
+            }
+
+            public TReX Trex
+            {
+                get { return Get<TReX>("m_trex"); }
+            }
+
+            public string Variable(string name)
+            {
+                return Call(() => Trex.m_flexGUI.GetVariableStringValue(name));
+            }
+
+            public void SetVariable(string name, string value)
+            {
+                Do(() => Trex.m_flexGUI.SetVariable(name, value, false, true));
+            }
+
+            public string LastBox()
+            {
+                lock (Boxes)
+                {
+                    return Boxes.Count > 0 ? Boxes[Boxes.Count - 1] : "";
+                }
+            }
+
+            public void Dispose()
+            {
+                TReX trex = Trex;
+                try
+                {
+                    Do(() => Form.Close());
+                }
+                finally
+                {
+                    // The recording threads run until the recorder closes
+                    trex.m_b_closing = true;
+                    m_ui.Join(10000);
+                }
+            }
+        }
+
+        private RECORDING_STATE State
+        {
+            get { return r.Get<RECORDING_STATE>("m_recordingState"); }
+        }
+
+        private bool IsRecording
+        {
+            get { return r.Get<bool>("WeAreRecording") && r.Get<System.Windows.Forms.Timer>("m_recordTimer").Enabled; }
+        }
+
+        private void StartRecording()
+        {
+            ITReX iTReX = r.Form;
+            r.Do(() => iTReX.RemoteRequest("record", "start"));
+            Assert.True(r.WaitFor(() => IsRecording, 15), "not recording: " + r.LastBox());
+        }
+
+        private void StopRecording()
+        {
+            ITReX iTReX = r.Form;
+            r.Do(() => iTReX.RemoteRequest("record", "stop"));
+            Assert.True(r.WaitFor(() => State == RECORDING_STATE.RECORDING_IDLE && !r.Get<bool>("WeAreRecording"), 15), "not stopped: " + r.LastBox());
+        }
+
+        [Fact]
+        public void Remote_record_requests_start_pause_resume_and_stop_with_the_time_running_and_held()
+        {
+            ITReX iTReX = r.Form;
+            StartRecording();
+            Thread.Sleep(1500);
+            Assert.True(r.Call(() => iTReX.GetTimeOffset()).TotalMilliseconds >= 1000);
+            string[] shown = r.Call(() => new[] { r.Trex.GetTimeSpanString((int)r.Get<double>("m_referenceMS")), r.Form.Controls.Find("lblTimestampOffset", true)[0].Text });
+            Assert.Equal(shown[0], shown[1]);
+
+            r.Do(() => iTReX.RemoteRequest("record", "pause"));
+            Assert.True(r.WaitFor(() => State == RECORDING_STATE.RECORDING_PAUSE, 10));
+            TimeSpan held = r.Call(() => iTReX.GetTimeOffset());
+            Thread.Sleep(1500);
+            Assert.Equal(held, r.Call(() => iTReX.GetTimeOffset()));
+            Assert.True(r.Get<Recording>("m_recording").PauseSubtractSeconds >= 1);
+
+            r.Do(() => iTReX.RemoteRequest("record", "start"));
+            Assert.True(r.WaitFor(() => State == RECORDING_STATE.RECORDING_RESTART && r.Call(() => iTReX.GetTimeOffset()) > held + TimeSpan.FromMilliseconds(500), 10));
+
+            StopRecording();
+            Session session = r.Get<Session>("m_session");
+            Assert.True(File.Exists(session.SessionFile), session.SessionFile);
+            string[] channelFiles = r.Get<Recording>("m_recording").ChannelFileList.Where(f => f != null).ToArray();
+            Assert.Equal(2, channelFiles.Length);
+            Assert.All(channelFiles, f => Assert.True(File.Exists(f), f));
+        }
+
+        [Fact]
+        public void Remote_split_request_goes_on_recording_in_a_new_recording_and_saves_the_old_one()
+        {
+            ITReX iTReX = r.Form;
+            StartRecording();
+            Recording before = r.Get<Recording>("m_recording");
+            Session beforeSession = r.Get<Session>("m_session");
+            r.Do(() => iTReX.RemoteRequest("record", "split"));
+            Assert.True(r.WaitFor(() => IsRecording && !r.Get<bool>("IsOverlapping") && r.Get<Recording>("m_recording") != before, 15), r.LastBox());
+            Assert.True(File.Exists(beforeSession.SessionFile));
+            StopRecording();
+        }
+
+        [Fact]
+        public void Remote_volume_requests_move_the_input_and_channel_faders()
+        {
+            ITReX iTReX = r.Form;
+            r.Do(() => iTReX.RemoteRequest("input1.volume", "55"));
+            r.Do(() => iTReX.RemoteRequest("channel2.volume", "7"));
+            Assert.Equal(55, r.Call(() => ((Slider)r.Get<ArrayList>("m_inputSliderList")[0]).Value));
+            Assert.Equal(7, r.Call(() => ((Slider)r.Trex.m_channelSliderList[1]).Value));
+            Assert.Equal(0, r.Call(() => ((Slider)r.Trex.m_channelSliderList[0]).Value));
+        }
+
+        [Fact]
+        public void Monitor_choices_list_off_the_channels_and_the_recorded_tracks_and_restore_the_saved_choice()
+        {
+            ComboBox cbo = (ComboBox)r.Call(() => r.Form.Controls.Find("cboOutputChannel", true)[0]);
+            Assert.Equal(new[] { 0, 1, 2, -1, -2 }, r.Call(() => cbo.Items.Cast<TaggedItem>().Select(t => (int)t.Tag).ToArray()));
+
+            // The saved choice is selected and routes the monitor output (output 5000) to channel 2
+            r.SetVariable("stereoOutChannel", "2");
+            r.Run("UpdateGUI2SessionDefinition");
+            Assert.Equal(2, r.Call(() => cbo.SelectedIndex));
+            string dump = Path.GetTempFileName();
+            r.Do(() => r.Trex.m_audioMatrix.IOSerializeToFile(dump));
+            Assert.Contains("[outputparamset idoutput=5000 name=idlink value=23/]", File.ReadAllText(dump));
+            File.Delete(dump);
+
+            r.SetVariable("stereoOutChannel", "0");
+            r.Run("UpdateGUI2SessionDefinition");
+            Assert.Equal(0, r.Call(() => cbo.SelectedIndex));
+        }
+
+        [Fact]
+        public void Status_bar_shows_time_date_and_free_disk_space()
+        {
+            Thread.Sleep(1500);
+            r.Run("m_HDTimer_Tick", null, EventArgs.Empty);
+            string[] texts = r.Call(() =>
+            {
+                StatusStrip status = (StatusStrip)r.Form.Controls.Find("stsStatus", true)[0];
+                return new[] { status.Items["toolStripStatusTime"].Text, status.Items["toolStripStatusDate"].Text, status.Items["toolStripStatusHD"].Text, r.Form.Controls.Find("lblTimeNow", true)[0].Text };
+            });
+            Assert.NotEqual("Time", texts[0]);
+            Assert.Equal(texts[0], texts[3]);
+            Assert.Equal(DateTime.Today.ToString("yyyy-MM-dd"), texts[1]);
+            Assert.StartsWith("Free HD=", texts[2]);
+            Assert.NotEqual("Free HD=0", texts[2]);
+        }
+
+        [Fact]
+        public void Markers_are_blocked_by_the_setting_of_their_type_in_pause_or_stop_and_reach_the_old_recording_while_overlapping()
+        {
+            ITReX iTReX = r.Form;
+            RECORDING_STATE state = State;
+            Recording old = r.Call(() => new Recording((ITimeLine)r.Form));
+            r.Set("m_oldRecording", old);
+            r.Set("IsOverlapping", true);
+            r.Set("m_referenceMSBeforeSplit", 60000.0);
+            r.Set("m_currentOverlapInMiliseconds", 2000);
+            r.Set("m_b_blockMarkerTCCPPause", true);
+            r.Set("m_b_blockMarkerDefaultStop", true);
+            r.Set("m_b_blockMarkerWebStop", true);
+            try
+            {
+                r.Set("m_recordingState", RECORDING_STATE.RECORDING_PAUSE);
+                r.Do(() => iTReX.AddMarker("TCCP", "1", "blocked: TCCP in pause", null));
+                r.Do(() => iTReX.AddMarker("WebMarker", "2", "web in pause", null));
+                r.Set("m_recordingState", RECORDING_STATE.RECORDING_IDLE);
+                r.Do(() => iTReX.AddMarker("TReX", "3", "blocked: default when stopped", null));
+                r.Do(() => iTReX.AddMarker("WebMarker", "4", "blocked: web when stopped", null));
+                r.Do(() => iTReX.AddMarker("TCCP", "5", "TCCP when stopped", null));
+                r.Set("m_recordingState", RECORDING_STATE.RECORDING_START);
+                r.Do(() => iTReX.AddMarker("TReX", "6", "default while recording", null));
+
+                Marker[] added = r.Call(() => old.MarkerList.ToArray());
+                Assert.Equal(new[] { "2", "5", "6" }, added.Select(m => m.ID).ToArray());
+                Assert.Equal(TimeSpan.FromSeconds(62), added[0].TimeOffset);
+            }
+            finally
+            {
+                r.Set("m_recordingState", state);
+                r.Set("IsOverlapping", false);
+                r.Set("m_oldRecording", null);
+                r.Set("m_b_blockMarkerTCCPPause", false);
+                r.Set("m_b_blockMarkerDefaultStop", false);
+                r.Set("m_b_blockMarkerWebStop", false);
+            }
+        }
+
+        [Fact]
+        public void Input_settings_give_a_device_line_or_a_network_stream_within_the_licensed_channels()
+        {
+            Assert.Equal(TReX.MAX_CHANNELS, (int)r.Run("GetLicensedNumberOfChannels"));
+            Assert.Equal(2, r.Call(() => r.Trex.m_channels));
+
+            object[] args = { 1, null, null, null, null, null, null, null, null };
+            Assert.True((bool)r.Run("GetInputParameters", args));
+            Assert.Equal(new object[] { false, 2, 2, "Stand-in audio device", "Line in" }, new[] { args[2], args[3], args[4], args[5], args[6] });
+
+            r.SetVariable("input2", "127.0.0.1:5000");
+            r.SetVariable("input3", "no such line");
+            try
+            {
+                args = new object[] { 2, null, null, null, null, null, null, null, null };
+                Assert.True((bool)r.Run("GetInputParameters", args));
+                Assert.Equal(new object[] { true, 1, "127.0.0.1", 5000 }, new[] { args[2], args[4], args[7], args[8] });
+
+                args = new object[] { 3, null, null, null, null, null, null, null, null };
+                Assert.False((bool)r.Run("GetInputParameters", args));
+                Assert.Equal(0, args[4]);
+            }
+            finally
+            {
+                r.SetVariable("input2", "");
+                r.SetVariable("input3", "");
+            }
+        }
+
+        [Fact]
+        public void Audio_matrix_error_box_carries_the_audio_matrix_configuration()
+        {
+            r.Run("ApplicationErrorWithAudioMatrixConfig", "Test error", "Test info");
+            string box = r.LastBox();
+            Assert.Contains("Test info", box);
+            Assert.Contains("[outputadd idoutput=5000", box);
+        }
+
+        [Fact]
+        public void Central_settings_are_read_copied_from_the_central_folder_applied_and_uploaded_when_changed()
+        {
+            const string file = "trex_centralsettings.xml";
+            Assert.Equal("centralExportEnabled", r.Call(() => r.Trex.m_centralSettings.ExportEnabled.Name));
+
+            string local = File.ReadAllText(file);
+            string central = Path.Combine(Path.GetTempPath(), "trex_central_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(central);
+            File.WriteAllText(Path.Combine(central, file), local.Replace("Room 1", "Central room").Replace("value=\"no\"", "value=\"central\""));
+            r.SetVariable("useCentralSettings", "true");
+            r.SetVariable("locationCentralsettingsfile", central);
+            try
+            {
+                r.Run("ReadCentralSettings", file);
+                r.Run("ApplyCentralSettings");
+                Assert.Equal(File.ReadAllText(Path.Combine(central, file)), File.ReadAllText(file));
+                Assert.Contains("Central room", r.Call(() => r.Trex.m_centralSettings.RoomList.DataList.Cast<string>().ToArray()));
+                Assert.Equal("central", r.Variable("centralExportEnabled"));
+
+                File.AppendAllText(file, "<!-- changed -->");
+                r.Run("UploadLocalFileToCentralLocationIfChanges", file);
+                Assert.Equal(File.ReadAllText(file), File.ReadAllText(Path.Combine(central, file)));
+
+                File.Delete(Path.Combine(central, file));
+                r.SetVariable("alertmessageCentralsettings", "The central folder can't be reached");
+                r.Run("CopyCentralFileToLocalFolder", file);
+                Assert.Contains("The central folder can't be reached", r.LastBox());
+            }
+            finally
+            {
+                r.SetVariable("useCentralSettings", "false");
+                r.SetVariable("locationCentralsettingsfile", "");
+                r.SetVariable("alertmessageCentralsettings", "");
+                File.WriteAllText(file, local);
+                r.Run("ReadCentralSettings", file);
+                r.Run("StoreCentralSettingsInFlexGUI");
+                Directory.Delete(central, true);
+            }
+        }
+
+        [Fact]
+        public void Stopping_with_central_export_enabled_exports_in_the_background_and_shows_it()
+        {
+            string export = Path.Combine(Path.GetTempPath(), "trex_export_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(export);
+            r.SetVariable("useCentralSettings", "true");
+            r.Do(() =>
+            {
+                r.Trex.m_centralSettings.ExportEnabled.Value = "yes";
+                r.Trex.m_centralSettings.ExportSMBPath.Value = export;
+            });
+            try
+            {
+                StartRecording();
+                Thread.Sleep(1000);
+                StopRecording();
+                ToolStripItem status = r.Call(() => ((StatusStrip)r.Form.Controls.Find("stsStatus", true)[0]).Items["toolStripStatusExport"]);
+                Assert.True(r.WaitFor(() => status.Text.StartsWith("Last successful export") && !r.Get<bool>("ExportingInBackground"), 30), r.Call(() => status.Text));
+                Assert.NotEqual("unknown", r.Call(() => status.Text.Substring("Last successful export: ".Length)));
+            }
+            finally
+            {
+                r.SetVariable("useCentralSettings", "false");
+                r.Run("ReadCentralSettings", "trex_centralsettings.xml");
+                r.Run("StoreCentralSettingsInFlexGUI");
+                foreach (string dir in Directory.GetDirectories(Path.GetDirectoryName(export), Path.GetFileName(export) + "*"))
+                {
+                    Directory.Delete(dir, true);
+                }
+            }
+        }
+
+        [Fact]
+        public void Session_definition_is_saved_and_read_back()
+        {
+            const string file = "trex_session_definition.xml";
+            string original = File.ReadAllText(file);
+            try
+            {
+                SessionDefinition definition = r.Get<SessionDefinition>("m_sessionDefinition");
+                r.Do(() => ((SessionFieldDefinition)definition.ChannelFieldList[1]).DefaultValue = "speaker");
+                r.Run("SaveSessionDefinition", definition);
+                SessionDefinition read = (SessionDefinition)r.Run("ReadSessionDefinition", file);
+                Assert.Equal(2, read.ChannelFieldList.Count);
+                Assert.Equal("speaker", ((SessionFieldDefinition)read.ChannelFieldList[1]).DefaultValue);
+            }
+            finally
+            {
+                File.WriteAllText(file, original);
+                r.Set("m_sessionDefinition", r.Run("ReadSessionDefinition", file));
+            }
+        }
+
+        [Fact]
+        public void Input_sensitivity_is_saved_under_the_name_it_is_read_back_with()
+        {
+            string saved = r.Variable("inputVolume1");
+            try
+            {
+                r.Do(() => ((Slider)r.Get<ArrayList>("m_inputSliderList")[0]).Value = 42);
+                r.Run("UpdateUserConfig");
+                Assert.Equal(42, r.Call(() => r.Trex.m_flexGUI.GetVariableIntValue("inputVolume1")));
+            }
+            finally
+            {
+                r.SetVariable("inputVolume1", saved);
+            }
+        }
+
+        [Fact]
+        public void Marker_substract_time_of_the_menu_is_the_one_user_markers_use()
+        {
+            int saved = r.Call(() => r.Trex.m_markerSubstractTime);
+            try
+            {
+                // What the "Substract timestamp seconds" menu sets
+                r.Do(() => r.Trex.m_markerSubstractTime = 7);
+                Assert.Equal(7, r.Get<int>("m_markerSubstractTime"));
+            }
+            finally
+            {
+                r.Do(() => r.Trex.m_markerSubstractTime = saved);
+            }
+        }
+    }
+}
