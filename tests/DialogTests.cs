@@ -35,6 +35,9 @@ namespace TReX.Tests
         {
             TReX trex = new TReX("TReX tests", null, null, null, null, new Button(), new MenuStrip(), new Label(), null);
             trex.NotifyErrors = false;
+            // As the recorder does once started: the info window's own message loop would take
+            // X events that the test's windows wait for.
+            trex.m_frmInfo.Dissapear();
             XPathNodeIterator iter = new XPathDocument(new StringReader("<flexgui/>")).CreateNavigator().Select("flexgui");
             iter.MoveNext();
             trex.m_flexGUI = new global::FlexGUI.FlexGUI(iter, null);

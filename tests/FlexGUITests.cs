@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -9,6 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
+using tuclib.src;
 using Xunit;
 using FlexShell = global::FlexGUI.FlexGUI;
 using FlexValueConfig = global::FlexGUI.FlexValueConfig;
@@ -199,23 +201,38 @@ namespace TReX.Tests
         [Fact]
         public void Config_Cancel_ChangesNothing_OK_AppliesAndSaves()
         {
+            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             string configFile = Path.GetFullPath(TReXCore.CONFIGFILE_CONFIG);
             string original = File.ReadAllText(configFile);
             RunOnSta(() =>
             {
+                // Message boxes (the demo notice at start) are closed and their texts kept.
+                List<string> messages = new List<string>();
+                System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
+                closer.Interval = 50;
+                closer.Tick += delegate
+                {
+                    foreach (FrmMessage box in Application.OpenForms.OfType<FrmMessage>().Where(f => f.Visible && f.Modal).ToList())
+                    {
+                        messages.Add(box.Text);
+                        box.DialogResult = DialogResult.Yes;
+                    }
+                };
+                closer.Start();
                 FrmTReXRec form = new FrmTReXRec();
                 try
                 {
                     form.Show();
-                    FieldInfo trexField = typeof(FrmTReXRec).GetField("m_trex", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                    FieldInfo starting = typeof(FrmTReXRec).GetField("m_b_starting", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
                     DateTime until = DateTime.Now.AddSeconds(30);
-                    while (DateTime.Now < until && (trexField.GetValue(form) == null || ((TReXCore)trexField.GetValue(form)).m_timeLine == null || ((TReXCore)trexField.GetValue(form)).m_flexGUI == null))
+                    while ((bool)starting.GetValue(form) && DateTime.Now < until)
                     {
                         Application.DoEvents();
-                        Thread.Sleep(20);
                     }
-                    TReXCore trex = (TReXCore)trexField.GetValue(form);
+                    Assert.False((bool)starting.GetValue(form));
+                    TReXCore trex = (TReXCore)typeof(FrmTReXRec).GetField("m_trex", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
                     Assert.False(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
+                    messages.Clear();
 
                     bool b_listsCategoryOnly = false;
                     Assert.False(ConfigMarkers(form, "btnCancel", dialog =>
@@ -226,22 +243,18 @@ namespace TReX.Tests
                     Assert.True(ConfigMarkers(form, "btnOK", dialog => { }));
                     Assert.True(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
                     Assert.True(trex.m_timeLine.ShowMarkerInfo);
+                    Assert.True(Load(configFile, null).GetVariableBoolValue("markerShowInfo"));
+                    Assert.Empty(messages);
                 }
                 finally
                 {
-                    form.Hide();
+                    // Closed as the user does (the exit question is answered Yes), which stops the recorder's threads.
+                    form.Close();
+                    closer.Stop();
                     form.Dispose();
+                    File.WriteAllText(configFile, original);
                 }
             });
-            try
-            {
-                FlexShell restarted = Load(configFile, null);
-                Assert.True(restarted.GetVariableBoolValue("markerShowInfo"));
-            }
-            finally
-            {
-                File.WriteAllText(configFile, original);
-            }
         }
     }
 }

@@ -42,7 +42,7 @@ namespace TReX.Tests
         }
 
         /// <summary>
-        /// Closes every modal dialog but the file dialog, keeping the texts of the messages.
+        /// Answers every message Yes (also the exit question), keeping the texts of the messages.
         /// </summary>
         static Timer CloseMessages(List<string> messages)
         {
@@ -53,7 +53,7 @@ namespace TReX.Tests
                 foreach (FrmMessage m in Application.OpenForms.OfType<FrmMessage>().Where(f => f.Visible && f.Modal).ToList())
                 {
                     messages.Add(Texts(m));
-                    m.DialogResult = DialogResult.OK;
+                    m.DialogResult = DialogResult.Yes;
                 }
             };
             timer.Start();

@@ -23,10 +23,15 @@ namespace TReX.Tests
 	public class RecorderFixture : IDisposable
 	{
 		public FrmTReXRec Form;
+		/// <summary>How the dialogs are answered: cancelled, and at the end yes to "Exit T-ReX ?".</summary>
+		private DialogResult m_answer = DialogResult.Cancel;
+		/// <summary>The shipped configuration, which the recorder rewrites when it exits.</summary>
+		private readonly string m_config;
 
 		public RecorderFixture()
 		{
 			Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+			m_config = File.ReadAllText(TReX.CONFIGFILE_CONFIG);
 			ManualResetEvent started = new ManualResetEvent(false);
 			Thread thread = new Thread(delegate ()
 			{
@@ -37,7 +42,7 @@ namespace TReX.Tests
 				closer.Tick += delegate
 				{
 					foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != Form && !f.InvokeRequired && f.Visible && f.Modal).ToArray())
-						dialog.Close();
+						dialog.DialogResult = m_answer;
 				};
 				closer.Start();
 				Application.Run(Form);
@@ -55,7 +60,13 @@ namespace TReX.Tests
 
 		public void Dispose()
 		{
+			// The recorder only exits when idle; its threads keep the process alive until it does.
+			Form.SetRecordingState(RECORDING_STATE.RECORDING_STOPPING);
+			for (DateTime until = DateTime.Now.AddSeconds(10); Get<RECORDING_STATE>("m_recordingState") != RECORDING_STATE.RECORDING_IDLE && DateTime.Now < until; )
+				Thread.Sleep(100);
+			m_answer = DialogResult.Yes;
 			Form.Invoke((MethodInvoker)Form.Close);
+			File.WriteAllText(TReX.CONFIGFILE_CONFIG, m_config);
 		}
 	}
 
@@ -152,6 +163,15 @@ namespace TReX.Tests
 						Assert.Equal(audio, File.ReadAllBytes(Path.Combine(target, "2024-03-07_9h5m3s_1.wav")));
 						Assert.Equal("<sessionlist/>", File.ReadAllText(Path.Combine(target, "2024-03-07_9h5m3s.txs")));
 					}
+
+					// With archives, 7za.exe (run from the working directory) zips first and only the ZIP goes up.
+					string zip = Path.Combine(dir, "2024-03-07_9h5m3s.zip");
+					FrmExport zipped = new FrmExport(trex, null);
+					new FTPUpload(zipped, new ArrayList { wav }, marker, new Dictionary<string, List<string>> { { zip, new List<string> { wav, marker } } },
+						"127.0.0.1", port.ToString(), "trex", "secret", "zip", "MKD", "CWD", true).ThreadExport(null);
+					Assert.Null(zipped.Error);
+					Assert.Equal(File.ReadAllBytes(zip), File.ReadAllBytes(Path.Combine(root, "zip", "2024-03-07_9h5m3s.zip")));
+					Assert.Equal(new[] { "2024-03-07_9h5m3s.zip" }, Directory.GetFiles(Path.Combine(root, "zip")).Select(Path.GetFileName));
 
 					FrmExport refused = new FrmExport(trex, null);
 					new FTPUpload(refused, new ArrayList { wav }, marker, new Dictionary<string, List<string>>(), "127.0.0.1", port.ToString(),

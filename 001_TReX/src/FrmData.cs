@@ -83,7 +83,6 @@ namespace TReX
             btnCancel.Text = "Cancel";
             btnCancel.DialogResult = DialogResult.Cancel;
 
-            ClientSize = new System.Drawing.Size(284, 259);
             Controls.Add(lblMessage);
             Controls.Add(txtData);
             Controls.Add(btnOK);
@@ -93,6 +92,7 @@ namespace TReX
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
             Tag = "ColorForms";
+            ClientSize = new System.Drawing.Size(284, 259);
             ResumeLayout(false);
         }
 

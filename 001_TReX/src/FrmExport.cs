@@ -203,10 +203,11 @@ namespace TReX
             btnCancel.Text = "Cancel";
             btnCancel.Click += new EventHandler(btnCancel_Click);
 
+            // Set before ClientSize, which it would change.
+            FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ClientSize = new System.Drawing.Size(584, 573);
             Controls.AddRange(new Control[] { lstFiles, pnlSettings, lstProgress, lblCurrentFile, prgExport, btnStart, btnCancel });
             ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
             Tag = "ColorForms";

@@ -121,7 +121,6 @@ namespace TReX
             btnCancel.Text = "Cancel";
             btnCancel.DialogResult = DialogResult.Cancel;
 
-            ClientSize = new System.Drawing.Size(324, 199);
             Controls.Add(lblName);
             Controls.Add(cboName);
             Controls.Add(txtInfo);
@@ -135,6 +134,7 @@ namespace TReX
             StartPosition = FormStartPosition.CenterParent;
             TopMost = true;
             Tag = "ColorForms";
+            ClientSize = new System.Drawing.Size(324, 199);
             ResumeLayout(false);
         }
 

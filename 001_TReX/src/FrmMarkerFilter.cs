@@ -60,7 +60,6 @@ namespace TReX
             btnCancel.Text = "Cancel";
             btnCancel.DialogResult = DialogResult.Cancel;
 
-            ClientSize = new System.Drawing.Size(244, 229);
             Controls.Add(lblMessage);
             Controls.Add(lstTypes);
             Controls.Add(btnOK);
@@ -71,6 +70,7 @@ namespace TReX
             StartPosition = FormStartPosition.CenterParent;
             Tag = "ColorForms";
             Text = "Marker filtering";
+            ClientSize = new System.Drawing.Size(244, 229);
             ResumeLayout(false);
         }
 

@@ -84,10 +84,11 @@ namespace TReX
             btnCancel.Text = "Cancel";
             btnCancel.DialogResult = DialogResult.Cancel;
 
+            // Set before ClientSize, which it would change.
+            FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ClientSize = new System.Drawing.Size(484, 460);
             Controls.AddRange(new Control[] { lblSession, dagSession, lblChannels, dagChannels, btnOK, btnCancel });
             CancelButton = btnCancel;
-            FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
             Tag = "ColorForms";

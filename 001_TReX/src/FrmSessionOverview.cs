@@ -87,10 +87,11 @@ namespace TReX
             btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnCancel.DialogResult = DialogResult.Cancel;
 
+            // Set before ClientSize, which it would change.
+            FormBorderStyle = FormBorderStyle.SizableToolWindow;
             ClientSize = new System.Drawing.Size(684, 439);
             Controls.AddRange(new Control[] { lvwSessions, btnOK, btnCancel });
             CancelButton = btnCancel;
-            FormBorderStyle = FormBorderStyle.SizableToolWindow;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
             Tag = "ColorForms";

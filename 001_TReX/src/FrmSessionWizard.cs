@@ -98,11 +98,12 @@ namespace TReX
             btnFinish.Text = "Finish";
             btnFinish.Click += new EventHandler(btnFinish_Click);
 
+            // Set before ClientSize, which it would change.
+            FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ClientSize = new Size(529, 439);
             Controls.AddRange(new Control[] { pnlPages, btnBack, btnNext, btnFinish });
             // The wizard ends by Finish only: the caller starts the new session on WizardFinished.
             ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
             Tag = "ColorForms";

@@ -53,7 +53,6 @@ namespace TReX
                 btnUserMarker.Text = "Marker";
                 btnUserMarker.Click += new EventHandler(btnUserMarker_Click);
 
-                ClientSize = new Size(220, 72);
                 Controls.Add(pnlChannels);
                 Controls.Add(lblStatus);
                 Controls.Add(btnUserMarker);
@@ -64,6 +63,7 @@ namespace TReX
                 TopMost = true;
                 Tag = "ColorForms";
                 Text = "Recording status";
+                ClientSize = new Size(220, 72);
                 ResumeLayout(false);
             }
 

@@ -98,10 +98,10 @@ namespace tuclib.src
             m_btnOK = AddButton("OK", DialogResult.OK);
             m_btnYes = AddButton("Yes", DialogResult.Yes);
 
+            Controls.Add(m_txtInput);
             Controls.Add(m_picIcon);
             Controls.Add(m_lblMessage);
             Controls.Add(m_lblInfo);
-            Controls.Add(m_txtInput);
             Controls.Add(m_pnlButtons);
         }
 
@@ -124,6 +124,7 @@ namespace tuclib.src
             {
                 m_b_input = true;
                 m_txtInput.Visible = true;
+                m_lblInfo.Height -= 30;
                 if (messageType == MESSAGE_TYPE.PASSWORD)
                     m_txtInput.PasswordChar = '*';
                 m_txtInput.Text = preset ?? "";

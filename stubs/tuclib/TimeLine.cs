@@ -423,7 +423,7 @@ namespace tuclib.src
         private string TickLabel(DateTime time)
         {
             if (ViewMode == VIEW_MODE.VIEW_MINUTES)
-                return ((int)(time - m_minimum).TotalMinutes).ToString() + " min";
+                return (time - m_minimum).TotalMinutes.ToString("0.#", CultureInfo.InvariantCulture) + " min";
             return UseMarkerOffset ? FormatSpanString(time - m_minimum) : FormatTimeString(time);
         }
 
