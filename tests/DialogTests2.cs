@@ -245,6 +245,8 @@ namespace TReX.Tests
             // The recorder reads its files from the working directory: the test output folder
             // holds the recorder's data files.
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+            // The recorder rewrites its configuration when it exits; the shipped one is put back.
+            string config = File.ReadAllText(TReX.CONFIGFILE_CONFIG);
             // Message boxes of the start (demo notice, confirmations) are answered Yes.
             Timer messages = new Timer();
             messages.Interval = 100;
@@ -283,6 +285,7 @@ namespace TReX.Tests
             {
                 rec.Close();
                 messages.Stop();
+                File.WriteAllText(TReX.CONFIGFILE_CONFIG, config);
             }
         }
     }

@@ -182,6 +182,9 @@ namespace TReX.Tests
             }
             finally
             {
+                // A recording still running would refuse the close.
+                if ((RECORDING_STATE)Field(rec, "m_recordingState") != RECORDING_STATE.RECORDING_IDLE)
+                    rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_STOP);
                 rec.Close();
                 closer.Stop();
             }
