@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -238,55 +237,39 @@ namespace TReX.Tests
 
             Assert.True(trex.m_markerFilterList.IsShown(TReX.MARKER_TYPE_USER));
         }
+    }
+
+    /// <summary>
+    /// FrmRecordStatus of the running recorder.
+    /// </summary>
+    [Collection("Recorder")]
+    public class RecordStatusTests : IDisposable
+    {
+        private readonly RecorderFixture r;
+
+        public RecordStatusTests(RecorderFixture recorder)
+        {
+            r = recorder;
+        }
+
+        public void Dispose()
+        {
+            r.Idle();
+        }
 
         [Fact]
         public void RecordStatus_ShowsChannelStatesOfTheRecorder()
         {
-            // The recorder reads its files from the working directory: the test output folder
-            // holds the recorder's data files.
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-            // The recorder rewrites its configuration when it exits; the shipped one is put back.
-            string config = File.ReadAllText(TReX.CONFIGFILE_CONFIG);
-            // Message boxes of the start (demo notice, confirmations) are answered Yes.
-            Timer messages = new Timer();
-            messages.Interval = 100;
-            messages.Tick += delegate
-            {
-                foreach (FrmMessage m in Application.OpenForms.OfType<FrmMessage>().Where(f => f.Visible && f.Modal).ToList())
-                {
-                    m.DialogResult = DialogResult.Yes;
-                }
-            };
-            messages.Start();
+            Form status = r.Get<Form>("m_frmRecordStatus");
+            Label[] cells = r.Call(() => status.Controls.OfType<FlowLayoutPanel>().Single().Controls.OfType<Label>().ToArray());
+            Assert.NotEmpty(cells);
+            Assert.All(r.Call(() => cells.Select(c => c.BackColor).ToArray()), c => Assert.Equal(Color.Black, c));
 
-            FrmTReXRec rec = new FrmTReXRec();
-            try
-            {
-                rec.Show();
-                DateTime until = DateTime.Now.AddSeconds(30);
-                while ((bool)Field(rec, "m_b_starting") && DateTime.Now < until)
-                    Application.DoEvents();
-                Assert.False((bool)Field(rec, "m_b_starting"));
+            r.Do(() => r.Form.SetRecordingStateDirect(RECORDING_STATE.RECORDING_START));
+            Assert.Contains(r.Call(() => cells.Select(c => c.BackColor).ToArray()), c => c == Color.Red);
 
-                Form status = (Form)Field(rec, "m_frmRecordStatus");
-                Label[] cells = Find<FlowLayoutPanel>(status).Controls.OfType<Label>().ToArray();
-                Assert.NotEmpty(cells);
-                Assert.All(cells, c => Assert.Equal(Color.Black, c.BackColor));
-
-                rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_START);
-                Application.DoEvents();
-                Assert.Contains(cells, c => c.BackColor == Color.Red);
-
-                rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_STOP);
-                Application.DoEvents();
-                Assert.All(cells, c => Assert.Equal(Color.Black, c.BackColor));
-            }
-            finally
-            {
-                rec.Close();
-                messages.Stop();
-                File.WriteAllText(TReX.CONFIGFILE_CONFIG, config);
-            }
+            r.Do(() => r.Form.SetRecordingStateDirect(RECORDING_STATE.RECORDING_STOP));
+            Assert.All(r.Call(() => cells.Select(c => c.BackColor).ToArray()), c => Assert.Equal(Color.Black, c));
         }
     }
 }

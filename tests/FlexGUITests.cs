@@ -1,16 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Runtime.ExceptionServices;
 using System.Runtime.Serialization;
-using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
-using tuclib.src;
 using Xunit;
 using FlexShell = global::FlexGUI.FlexGUI;
 using FlexValueConfig = global::FlexGUI.FlexValueConfig;
@@ -26,7 +22,7 @@ namespace TReX.Tests
         }
 
         /// <summary>Builds the shell from a configuration file the way TReX.InitializeFlexGUI does.</summary>
-        private static FlexShell Load(string configFile, Action<FlexShell> register)
+        internal static FlexShell Load(string configFile, Action<FlexShell> register)
         {
             XPathDocument doc = new XPathDocument(configFile);
             XPathNodeIterator flexgui = doc.CreateNavigator().Select("trex/flexgui");
@@ -148,34 +144,11 @@ namespace TReX.Tests
             Assert.Equal(0, gui.GetVariableIntValue("dataDirectoryTemplate"));
         }
 
-        private static void RunOnSta(Action action)
-        {
-            ExceptionDispatchInfo error = null;
-            Thread thread = new Thread(() =>
-            {
-                try
-                {
-                    action();
-                }
-                catch (Exception exc)
-                {
-                    error = ExceptionDispatchInfo.Capture(exc);
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            if (error != null)
-            {
-                error.Throw();
-            }
-        }
-
         /// <summary>
         /// Opens Setup-style "markers" dialog through FrmTReXRec.Config, ticks "markerShowInfo" in
         /// it and closes it with the given button.
         /// </summary>
-        private static bool ConfigMarkers(FrmTReXRec form, string buttonName, Action<Form> inspect)
+        internal static bool ConfigMarkers(FrmTReXRec form, string buttonName, Action<Form> inspect)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
             timer.Interval = 200;
@@ -197,64 +170,51 @@ namespace TReX.Tests
             timer.Dispose();
             return result;
         }
+    }
+
+    /// <summary>FrmTReXRec.Config of the running recorder.</summary>
+    [Collection("Recorder")]
+    public class FlexGUIConfigTests
+    {
+        private readonly RecorderFixture r;
+
+        public FlexGUIConfigTests(RecorderFixture recorder)
+        {
+            r = recorder;
+        }
 
         [Fact]
         public void Config_Cancel_ChangesNothing_OK_AppliesAndSaves()
         {
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
             string configFile = Path.GetFullPath(TReXCore.CONFIGFILE_CONFIG);
             string original = File.ReadAllText(configFile);
-            RunOnSta(() =>
+            TReXCore trex = r.Trex;
+            int boxes = r.BoxCount;
+            try
             {
-                // Message boxes (the demo notice at start) are closed and their texts kept.
-                List<string> messages = new List<string>();
-                System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
-                closer.Interval = 50;
-                closer.Tick += delegate
-                {
-                    foreach (FrmMessage box in Application.OpenForms.OfType<FrmMessage>().Where(f => f.Visible && f.Modal).ToList())
-                    {
-                        messages.Add(box.Text);
-                        box.DialogResult = DialogResult.Yes;
-                    }
-                };
-                closer.Start();
-                FrmTReXRec form = new FrmTReXRec();
-                try
-                {
-                    form.Show();
-                    FieldInfo starting = typeof(FrmTReXRec).GetField("m_b_starting", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                    DateTime until = DateTime.Now.AddSeconds(30);
-                    while ((bool)starting.GetValue(form) && DateTime.Now < until)
-                    {
-                        Application.DoEvents();
-                    }
-                    Assert.False((bool)starting.GetValue(form));
-                    TReXCore trex = (TReXCore)typeof(FrmTReXRec).GetField("m_trex", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
-                    Assert.False(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
-                    messages.Clear();
+                Assert.False(r.Call(() => trex.m_flexGUI.GetVariableBoolValue("markerShowInfo")));
 
-                    bool b_listsCategoryOnly = false;
-                    Assert.False(ConfigMarkers(form, "btnCancel", dialog =>
-                        b_listsCategoryOnly = dialog.Controls.Find("markerShowTime", true).Length == 1 && dialog.Controls.Find("backcolorForms", true).Length == 0));
-                    Assert.True(b_listsCategoryOnly);
-                    Assert.False(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
+                bool b_listsCategoryOnly = false;
+                Assert.False(r.Call(() => FlexGUITests.ConfigMarkers(r.Form, "btnCancel", dialog =>
+                    b_listsCategoryOnly = dialog.Controls.Find("markerShowTime", true).Length == 1 && dialog.Controls.Find("backcolorForms", true).Length == 0)));
+                Assert.True(b_listsCategoryOnly);
+                Assert.False(r.Call(() => trex.m_flexGUI.GetVariableBoolValue("markerShowInfo")));
 
-                    Assert.True(ConfigMarkers(form, "btnOK", dialog => { }));
-                    Assert.True(trex.m_flexGUI.GetVariableBoolValue("markerShowInfo"));
-                    Assert.True(trex.m_timeLine.ShowMarkerInfo);
-                    Assert.True(Load(configFile, null).GetVariableBoolValue("markerShowInfo"));
-                    Assert.Empty(messages);
-                }
-                finally
+                Assert.True(r.Call(() => FlexGUITests.ConfigMarkers(r.Form, "btnOK", dialog => { })));
+                Assert.True(r.Call(() => trex.m_flexGUI.GetVariableBoolValue("markerShowInfo")));
+                Assert.True(r.Call(() => trex.m_timeLine.ShowMarkerInfo));
+                Assert.True(FlexGUITests.Load(configFile, null).GetVariableBoolValue("markerShowInfo"));
+                Assert.Empty(r.BoxesSince(boxes));
+            }
+            finally
+            {
+                r.Do(() =>
                 {
-                    // Closed as the user does (the exit question is answered Yes), which stops the recorder's threads.
-                    form.Close();
-                    closer.Stop();
-                    form.Dispose();
-                    File.WriteAllText(configFile, original);
-                }
-            });
+                    trex.m_flexGUI.SetVariable("markerShowInfo", "False", false, true);
+                    trex.m_timeLine.ShowMarkerInfo = false;
+                });
+                File.WriteAllText(configFile, original);
+            }
         }
     }
 }

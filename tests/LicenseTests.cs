@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.XPath;
 using FlexInterop;
@@ -16,13 +15,6 @@ namespace TReX.Tests
     /// </summary>
     public class LicenseTests
     {
-        const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        static object Field(object o, string name)
-        {
-            return o.GetType().GetField(name, ANY).GetValue(o);
-        }
-
         static T Find<T>(Control root, Func<T, bool> match) where T : Control
         {
             foreach (Control c in root.Controls)
@@ -58,21 +50,6 @@ namespace TReX.Tests
             };
             timer.Start();
             return timer;
-        }
-
-        /// <summary>
-        /// Starts the recorder as the program does, from the test output folder that holds its data files.
-        /// </summary>
-        static FrmTReXRec StartRecorder()
-        {
-            Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-            FrmTReXRec rec = new FrmTReXRec();
-            rec.Show();
-            DateTime until = DateTime.Now.AddSeconds(30);
-            while ((bool)Field(rec, "m_b_starting") && DateTime.Now < until)
-                Application.DoEvents();
-            Assert.False((bool)Field(rec, "m_b_starting"));
-            return rec;
         }
 
         [Fact]
@@ -121,73 +98,65 @@ namespace TReX.Tests
             Assert.Contains(trex.LicenseApplication.LicenseInfoRecorder, messages[0]);
             Assert.Contains(licenseFile, trex.LicenseApplication.LicenseInfoRecorder);
         }
+    }
+
+    /// <summary>
+    /// The licence notices of the running recorder.
+    /// </summary>
+    [Collection("Recorder")]
+    public class DemoRecorderTests : IDisposable
+    {
+        private readonly RecorderFixture r;
+
+        public DemoRecorderTests(RecorderFixture recorder)
+        {
+            r = recorder;
+        }
+
+        public void Dispose()
+        {
+            r.Idle();
+        }
 
         [Fact]
         public void DemoNoticeShowsAtStartAndUnderHelpLicense()
         {
-            List<string> messages = new List<string>();
-            Timer closer = CloseMessages(messages);
-            FrmTReXRec rec = StartRecorder();
-            try
-            {
-                TReX trex = (TReX)Field(rec, "m_trex");
-                string notice = trex.LicenseApplication.LicenseInfoRecorder;
-                Assert.Contains("30 minutes", notice);
-                Assert.Single(messages, m => m.Contains(notice));
+            string notice = r.Call(() => r.Trex.LicenseApplication.LicenseInfoRecorder);
+            Assert.Contains("30 minutes", notice);
+            Assert.Single(r.StartBoxes, m => m.Contains(notice));
 
-                typeof(FrmTReXRec).GetMethod("licenseToolStripMenuItem_Click", ANY).Invoke(rec, new object[] { null, EventArgs.Empty });
-                Assert.Equal(2, messages.Count(m => m.Contains(notice)));
-            }
-            finally
-            {
-                rec.Close();
-                closer.Stop();
-            }
+            int before = r.BoxCount;
+            r.Run("licenseToolStripMenuItem_Click", null, EventArgs.Empty);
+            Assert.Single(r.BoxesSince(before), m => m.Contains(notice));
         }
 
         [Fact]
         public void RecordingStopsByItselfPastTheDemoMaximumWithOneNotice()
         {
-            List<string> messages = new List<string>();
-            Timer closer = CloseMessages(messages);
-            FrmTReXRec rec = StartRecorder();
-            try
-            {
-                TReX trex = (TReX)Field(rec, "m_trex");
-                string notice = trex.LicenseApplication.LicenseInfoRecorder;
-                messages.Clear();
-                Assert.True(rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_START));
-                int limit = (int)trex.LicenseApplication.DemoMaximum.TotalMilliseconds;
+            TReX trex = r.Trex;
+            string notice = r.Call(() => trex.LicenseApplication.LicenseInfoRecorder);
+            int before = r.BoxCount;
+            Assert.True(r.Call(() => r.Form.SetRecordingStateDirect(RECORDING_STATE.RECORDING_START)));
+            int limit = (int)trex.LicenseApplication.DemoMaximum.TotalMilliseconds;
 
-                // The audio engine reports the recording offset in milliseconds.
-                foreach (int offset in new int[] { limit, limit + 1000, limit + 2000 })
+            // The audio engine reports the recording offset in milliseconds.
+            foreach (int offset in new int[] { limit, limit + 1000, limit + 2000 })
+            {
+                FlexArgList args = new FlexArgList();
+                args.Add("id", "1");
+                args.Add("value", offset.ToString());
+                Assert.True(r.Call(() => r.Form.FlexPlugInEvent(trex.m_audioMatrix, "output.offset", args, null)));
+                if (offset == limit)
                 {
-                    FlexArgList args = new FlexArgList();
-                    args.Add("id", "1");
-                    args.Add("value", offset.ToString());
-                    Assert.True(rec.FlexPlugInEvent(trex.m_audioMatrix, "output.offset", args, null));
-                    if (offset == limit)
-                    {
-                        Assert.Equal(RECORDING_STATE.RECORDING_START, (RECORDING_STATE)Field(rec, "m_recordingState"));
-                        continue;
-                    }
-                    // The recording thread applies the new state on this thread.
-                    DateTime until = DateTime.Now.AddSeconds(10);
-                    while ((RECORDING_STATE)Field(rec, "m_recordingState") != RECORDING_STATE.RECORDING_IDLE && DateTime.Now < until)
-                        Application.DoEvents();
+                    Assert.Equal(RECORDING_STATE.RECORDING_START, r.State);
+                    continue;
                 }
+                // The recording thread applies the new state on the window's thread.
+                r.WaitFor(() => r.State == RECORDING_STATE.RECORDING_IDLE, 10);
+            }
 
-                Assert.Equal(RECORDING_STATE.RECORDING_IDLE, (RECORDING_STATE)Field(rec, "m_recordingState"));
-                Assert.Single(messages, m => m.Contains(notice));
-            }
-            finally
-            {
-                // A recording still running would refuse the close.
-                if ((RECORDING_STATE)Field(rec, "m_recordingState") != RECORDING_STATE.RECORDING_IDLE)
-                    rec.SetRecordingStateDirect(RECORDING_STATE.RECORDING_STOP);
-                rec.Close();
-                closer.Stop();
-            }
+            Assert.Equal(RECORDING_STATE.RECORDING_IDLE, r.State);
+            Assert.Single(r.BoxesSince(before), m => m.Contains(notice));
         }
     }
 }

@@ -16,67 +16,19 @@ using Xunit;
 
 namespace TReX.Tests
 {
-	/// <summary>
-	/// The recorder running in this process, as the program starts it; modal dialogs it opens on
-	/// its thread are closed by a timer.
-	/// </summary>
-	public class RecorderFixture : IDisposable
-	{
-		public FrmTReXRec Form;
-		/// <summary>How the dialogs are answered: cancelled, and at the end yes to "Exit T-ReX ?".</summary>
-		private DialogResult m_answer = DialogResult.Cancel;
-		/// <summary>The shipped configuration, which the recorder rewrites when it exits.</summary>
-		private readonly string m_config;
-
-		public RecorderFixture()
-		{
-			Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
-			m_config = File.ReadAllText(TReX.CONFIGFILE_CONFIG);
-			ManualResetEvent started = new ManualResetEvent(false);
-			Thread thread = new Thread(delegate ()
-			{
-				Form = new FrmTReXRec();
-				Form.Shown += delegate { started.Set(); };
-				System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
-				closer.Interval = 200;
-				closer.Tick += delegate
-				{
-					foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f != Form && !f.InvokeRequired && f.Visible && f.Modal).ToArray())
-						dialog.DialogResult = m_answer;
-				};
-				closer.Start();
-				Application.Run(Form);
-			});
-			thread.SetApartmentState(ApartmentState.STA);
-			thread.IsBackground = true;
-			thread.Start();
-			Assert.True(started.WaitOne(TimeSpan.FromSeconds(60)), "The recorder did not start");
-		}
-
-		public T Get<T>(string field)
-		{
-			return (T)typeof(FrmTReXRec).GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(Form);
-		}
-
-		public void Dispose()
-		{
-			// The recorder only exits when idle; its threads keep the process alive until it does.
-			Form.SetRecordingState(RECORDING_STATE.RECORDING_STOPPING);
-			for (DateTime until = DateTime.Now.AddSeconds(10); Get<RECORDING_STATE>("m_recordingState") != RECORDING_STATE.RECORDING_IDLE && DateTime.Now < until; )
-				Thread.Sleep(100);
-			m_answer = DialogResult.Yes;
-			Form.Invoke((MethodInvoker)Form.Close);
-			File.WriteAllText(TReX.CONFIGFILE_CONFIG, m_config);
-		}
-	}
-
-	public class NetTests : IClassFixture<RecorderFixture>
+	[Collection("Recorder")]
+	public class NetTests : IDisposable
 	{
 		private readonly RecorderFixture m_recorder;
 
 		public NetTests(RecorderFixture recorder)
 		{
 			m_recorder = recorder;
+		}
+
+		public void Dispose()
+		{
+			m_recorder.Idle();
 		}
 
 		private static int FreePort()

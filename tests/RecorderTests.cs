@@ -14,172 +14,24 @@ namespace TReX.Tests
     /// <summary>
     /// Issue 8: the recorder window's own methods, driven through one started FrmTReXRec.
     /// </summary>
-    public class RecorderTests : IClassFixture<RecorderTests.Recorder>
+    [Collection("Recorder")]
+    public class RecorderTests : IDisposable
     {
-        private readonly Recorder r;
+        private readonly RecorderFixture r;
 
-        public RecorderTests(Recorder recorder)
+        public RecorderTests(RecorderFixture recorder)
         {
             r = recorder;
         }
 
-        /// <summary>
-        /// The recorder window as Program runs it: on its own message-loop thread, in the output
-        /// folder that holds the data files. Message boxes are answered Yes and their texts kept.
-        /// </summary>
-        public sealed class Recorder : IDisposable
+        public void Dispose()
         {
-            public FrmTReXRec Form;
-            public readonly List<string> Boxes = new List<string>();
-            private readonly Thread m_ui;
-
-            public Recorder()
-            {
-                Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-                ManualResetEvent created = new ManualResetEvent(false);
-                m_ui = new Thread(() =>
-                {
-                    Form = new FrmTReXRec();
-                    System.Windows.Forms.Timer boxCloser = new System.Windows.Forms.Timer();
-                    boxCloser.Interval = 100;
-                    boxCloser.Tick += delegate { CloseBoxes(); };
-                    boxCloser.Start();
-                    created.Set();
-                    Application.Run(Form);
-                });
-                m_ui.SetApartmentState(ApartmentState.STA);
-                m_ui.IsBackground = true;
-                m_ui.Start();
-                created.WaitOne();
-                if (!WaitFor(() => !Get<bool>("m_b_starting"), 60))
-                {
-                    throw new TimeoutException("The recorder did not start: " + string.Join(" | ", Boxes));
-                }
-            }
-
-            private void CloseBoxes()
-            {
-                foreach (System.Windows.Forms.Form box in Application.OpenForms.Cast<System.Windows.Forms.Form>().ToArray())
-                {
-                    if (box != Form && !box.InvokeRequired && box.Modal && box.Visible)
-                    {
-                        lock (Boxes)
-                        {
-                            Boxes.Add(Texts(box));
-                        }
-                        box.DialogResult = DialogResult.Yes;
-                    }
-                }
-            }
-
-            private static string Texts(Control control)
-            {
-                return control.Text + " " + string.Join(" ", control.Controls.Cast<Control>().Select(Texts));
-            }
-
-            public T Call<T>(Func<T> f)
-            {
-                return (T)Form.Invoke(f);
-            }
-
-            public void Do(Action a)
-            {
-                Form.Invoke(a);
-            }
-
-            public bool WaitFor(Func<bool> condition, int seconds)
-            {
-                DateTime end = DateTime.Now.AddSeconds(seconds);
-                while (DateTime.Now < end)
-                {
-                    try
-                    {
-                        if (Call(condition))
-                        {
-                            return true;
-                        }
-                    }
-                    catch (InvalidOperationException)
-                    {
-                        // no window handle yet
-                    }
-                    Thread.Sleep(100);
-                }
-                return false;
-            }
-
-            private static MemberInfo Member(string name)
-            {
-                const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
-                return (MemberInfo)typeof(FrmTReXRec).GetField(name, flags) ?? typeof(FrmTReXRec).GetProperty(name, flags);
-            }
-
-            /// <summary>A field or property of the window, read on its thread.</summary>
-            public T Get<T>(string name)
-            {
-                MemberInfo member = Member(name);
-                return Call(() => (T)(member is FieldInfo ? ((FieldInfo)member).GetValue(Form) : ((PropertyInfo)member).GetValue(Form)));
-            }
-
-            public void Set(string name, object value)
-            {
-                MemberInfo member = Member(name);
-                Do(() =>
-                {
-                    if (member is FieldInfo) ((FieldInfo)member).SetValue(Form, value);
-                    else ((PropertyInfo)member).SetValue(Form, value);
-                });
-            }
-
-            /// <summary>Calls a private method of the window on its thread; out values come back in args.</summary>
-            public object Run(string method, params object[] args)
-            {
-                MethodInfo info = typeof(FrmTReXRec).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-                return Call(() => info.Invoke(Form, args));
-            }
-
-            public TReX Trex
-            {
-                get { return Get<TReX>("m_trex"); }
-            }
-
-            public string Variable(string name)
-            {
-                return Call(() => Trex.m_flexGUI.GetVariableStringValue(name));
-            }
-
-            public void SetVariable(string name, string value)
-            {
-                Do(() => Trex.m_flexGUI.SetVariable(name, value, false, true));
-            }
-
-            public string LastBox()
-            {
-                lock (Boxes)
-                {
-                    return Boxes.Count > 0 ? Boxes[Boxes.Count - 1] : "";
-                }
-            }
-
-            public void Dispose()
-            {
-                TReX trex = Trex;
-                try
-                {
-                    Do(() => Form.Close());
-                }
-                finally
-                {
-                    // The recording threads run until the recorder closes
-                    trex.m_b_closing = true;
-                    m_ui.Join(10000);
-                }
-            }
+            r.Idle();
         }
 
         private RECORDING_STATE State
         {
-            get { return r.Get<RECORDING_STATE>("m_recordingState"); }
+            get { return r.State; }
         }
 
         private bool IsRecording
