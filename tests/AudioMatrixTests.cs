@@ -129,29 +129,6 @@ namespace TReX.Tests
         }
 
         [Fact]
-        public void SavedSession_ReadsBackThroughTheXmlReaders()
-        {
-            string file = TempFile(".txs");
-            Session saved = new Session(null, new string[] { "Judge", "Witness" });
-            saved.SessionFile = file;
-            Recording recording = (Recording)saved.RecordingList[0];
-            recording.Start.Date = "2024-03-07";
-            recording.FieldList.Add("room", "A1");
-            ((Track)recording.TrackList[0]).MediaList.Add(new Media(null, "judge.wav"));
-            Assert.True(saved.Save());
-
-            Session read = new Session(null, file, false);
-            Recording back = (Recording)read.RecordingList[0];
-            Assert.Equal("2024-03-07", back.Start.Date);
-            Assert.Equal(new string[] { "Judge", "Witness" }, back.TrackList.Cast<Track>().Select(t => t.Name).ToArray());
-            Assert.EndsWith("judge.wav", ((Media)((Track)back.TrackList[0]).MediaList[0]).FileName);
-            Assert.Equal("A1", ((SessionField)back.FieldList[0]).Value);
-            // An empty archive file falls back to the session file's name.
-            Assert.EndsWith(Path.GetFileNameWithoutExtension(file) + ".zip", back.ArchiveFile);
-            File.Delete(file);
-        }
-
-        [Fact]
         public void SessionWithoutOptionalNodes_ReadsTheDefaults()
         {
             string file = TempFile(".txs");

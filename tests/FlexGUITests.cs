@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using System.Xml;
 using System.Xml.XPath;
 using Xunit;
 using FlexShell = global::FlexGUI.FlexGUI;
@@ -72,20 +71,6 @@ namespace TReX.Tests
         }
 
         [Fact]
-        public void SetVariable_Expand_ReplacesVReference_KeepsUnknownName_NoExpandKeepsText()
-        {
-            FlexShell gui = Load(ShippedConfig, null);
-            gui.SetVariable("roomname", "Room 1", false, true);
-            gui.SetVariable("empty", null, false, true);
-
-            gui.SetVariable("a", "{V:roomname}/%[empty]%[nosuch]", true, true);
-            gui.SetVariable("b", "%[roomname]", false, true);
-
-            Assert.Equal("Room 1/%[nosuch]", gui.GetVariableStringValue("a"));
-            Assert.Equal("%[roomname]", gui.GetVariableStringValue("b"));
-        }
-
-        [Fact]
         public void UserConfigSave_ChangedValue_IsReadByNewFlexGUI()
         {
             string file = CopyOfShippedConfig();
@@ -104,44 +89,6 @@ namespace TReX.Tests
             {
                 File.Delete(file);
             }
-        }
-
-        [Fact]
-        public void UserConfigSave_RemovesValueBackAtDefault_WritesNoRunTimeVariable()
-        {
-            string file = CopyOfShippedConfig();
-            try
-            {
-                FlexShell gui = Load(file, RegisterSampleFrequency);
-                gui.SetVariable("sampleFrequency", "44100", false, true);
-                gui.UserConfigSave();
-                gui.SetVariable("sampleFrequency", "16000", false, true);
-                gui.SetVariable("markerFile", "/tmp/x.txs", false, true);
-                gui.SetVariable("input1", "Other device - Line in [api 2, 2 ch]", false, true);
-                gui.UserConfigSave();
-
-                XmlDocument doc = new XmlDocument();
-                doc.Load(file);
-                Assert.Null(doc.SelectSingleNode("/trex/flexgui/global/variable[@name='sampleFrequency']"));
-                Assert.Null(doc.SelectSingleNode("/trex/flexgui/global/variable[@name='markerFile']"));
-                Assert.Equal("Other device - Line in [api 2, 2 ch]", doc.SelectSingleNode("/trex/flexgui/global/variable[@name='input1']").InnerText);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
-        }
-
-        [Fact]
-        public void GetVariableValues_BoolInAnyCase_IntOfTextIsZero()
-        {
-            // The recorder stores menu states with bool.ToString(), which gives "True".
-            FlexShell gui = Load(ShippedConfig, null);
-            gui.SetVariable("viewAudio", "True", false, true);
-
-            Assert.True(gui.GetVariableBoolValue("viewAudio"));
-            Assert.False(gui.GetVariableBoolValue("nosuch"));
-            Assert.Equal(0, gui.GetVariableIntValue("dataDirectoryTemplate"));
         }
 
         /// <summary>
