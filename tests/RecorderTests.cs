@@ -54,6 +54,17 @@ namespace TReX.Tests
         }
 
         [Fact]
+        public void Start_up_runs_to_its_end_with_a_new_session_idle_and_the_channels_shown()
+        {
+            // The demo licence notice is the only box of the start
+            Assert.Single(r.StartBoxes);
+            Assert.Equal(RECORDING_STATE.RECORDING_IDLE, State);
+            Assert.NotNull(r.Get<Session>("m_session"));
+            Assert.Equal(2, r.Call(() => r.Trex.m_channels));
+            Assert.Equal(2, r.Call(() => r.Trex.m_channelSliderList.Count));
+        }
+
+        [Fact]
         public void Remote_record_requests_start_pause_resume_and_stop_with_the_time_running_and_held()
         {
             ITReX iTReX = r.Form;
