@@ -291,6 +291,8 @@ namespace TReX.Tests
                 ToolStripItem status = r.Call(() => ((StatusStrip)r.Form.Controls.Find("stsStatus", true)[0]).Items["toolStripStatusExport"]);
                 Assert.True(r.WaitFor(() => status.Text.StartsWith("Last successful export") && !r.Get<bool>("ExportingInBackground"), 30), r.Call(() => status.Text));
                 Assert.NotEqual("unknown", r.Call(() => status.Text.Substring("Last successful export: ".Length)));
+                // The shipped directory template %[date] is expanded to the recording's date
+                Assert.True(Directory.Exists(export + "\\" + DateTime.Now.ToString("yyyy-MM-dd")));
             }
             finally
             {

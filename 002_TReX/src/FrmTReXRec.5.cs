@@ -742,7 +742,9 @@ namespace TReX
             CentralSettings cs = m_trex.m_centralSettings;
             if (cs != null)
             {
-                StoreCentralSettings(cs.RoomList, cs.CountryList, cs.ExportEnabled, cs.ExportMethod, cs.ExportSource,
+                // Stored expanded, as its callers do right before a stop or split: the export
+                // directory template then holds the date and times of that recording
+                StoreCentralSettings(true, cs.RoomList, cs.CountryList, cs.ExportEnabled, cs.ExportMethod, cs.ExportSource,
                     cs.ExportFTPServerIP, cs.ExportFTPServerPort, cs.ExportFTPmakedirectorycommand, cs.ExportFTPchangedirectorycommand,
                     cs.ExportSMBPath, cs.ExportDirectoryTemplate, cs.ExportUser, cs.ExportPassword,
                     cs.ExportErrorMessage, cs.ExportDisplayErrorMessageBox, cs.ExportMaxRetries);
@@ -758,11 +760,12 @@ namespace TReX
             CentralSettings cs = m_trex.m_centralSettings;
             if (cs != null)
             {
-                StoreCentralSettings(cs.MarkerFileTemplate, cs.ChannelFileTemplate, cs.ArchiveFileTemplate, cs.OverlapWhenSplitting);
+                // Kept as templates: GetRealFileName expands them for each new file
+                StoreCentralSettings(false, cs.MarkerFileTemplate, cs.ChannelFileTemplate, cs.ArchiveFileTemplate, cs.OverlapWhenSplitting);
             }
         }
 
-        private void StoreCentralSettings(params CentralSetting[] settings)
+        private void StoreCentralSettings(bool b_expand, params CentralSetting[] settings)
         {
             try
             {
@@ -771,7 +774,7 @@ namespace TReX
                     // A setting missing from the file has no name
                     if (setting != null && setting.Name != null && setting.Name != "")
                     {
-                        m_trex.m_flexGUI.SetVariable(setting.Name, (string)setting.Value, false, true);
+                        m_trex.m_flexGUI.SetVariable(setting.Name, (string)setting.Value, b_expand, true);
                     }
                 }
             }
