@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.XPath;
 using Xunit;
+using static TReX.Tests.TestHelpers;
 
 namespace TReX.Tests
 {
@@ -33,17 +34,7 @@ namespace TReX.Tests
         /// <summary>A TReX with the given FlexGUI variables (name, value, name, value, ...).</summary>
         private static TReX NewTReX(params string[] variables)
         {
-            TReX trex = new TReX("TReX tests", null, null, null, null, new Button(), new MenuStrip(), new Label(), null);
-            trex.NotifyErrors = false;
-            // As the recorder does once started: the info window's own message loop would take
-            // X events that the test's windows wait for.
-            trex.m_frmInfo.Dissapear();
-            XPathNodeIterator iter = new XPathDocument(new StringReader("<flexgui/>")).CreateNavigator().Select("flexgui");
-            iter.MoveNext();
-            trex.m_flexGUI = new global::FlexGUI.FlexGUI(iter, null);
-            for (int i = 0; i + 1 < variables.Length; i += 2)
-                trex.m_flexGUI.SetVariable(variables[i], variables[i + 1], false, false);
-            return trex;
+            return WithSettings(TestHelpers.NewTReX(), variables);
         }
 
         /// <summary>A saved session of one recording with two channel files and a user field.</summary>

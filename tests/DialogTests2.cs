@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using tuclib.src;
 using Xunit;
+using static TReX.Tests.TestHelpers;
 
 namespace TReX.Tests
 {
@@ -16,32 +17,6 @@ namespace TReX.Tests
     public class DialogTests2
     {
         const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-
-        static TReX NewTReX()
-        {
-            TReX trex = new TReX("Recorder", null, null, null, null, new Button(), new MenuStrip(), new Label(), null);
-            trex.NotifyErrors = false;
-            trex.m_frmInfo.Dissapear();
-            // The info window runs modal on a worker thread until Dissapear closes it; while it is
-            // open the other windows are disabled, so wait until its dialog has ended.
-            DateTime until = DateTime.Now.AddSeconds(10);
-            while ((trex.m_frmInfo.DialogResult == DialogResult.None || trex.m_frmInfo.Visible) && DateTime.Now < until)
-                System.Threading.Thread.Sleep(10);
-            return trex;
-        }
-
-        static T Find<T>(Control root, Func<T, bool> match = null) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T && (match == null || match((T)c)))
-                    return (T)c;
-                T found = Find<T>(c, match);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
 
         static Button Button(Control root, string text)
         {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using System.Xml.XPath;
 using FlexInterop;
 using tuclib.src;
 using Xunit;
+using static TReX.Tests.TestHelpers;
 
 namespace TReX.Tests
 {
@@ -15,19 +15,6 @@ namespace TReX.Tests
     /// </summary>
     public class LicenseTests
     {
-        static T Find<T>(Control root, Func<T, bool> match) where T : Control
-        {
-            foreach (Control c in root.Controls)
-            {
-                if (c is T && match((T)c))
-                    return (T)c;
-                T found = Find<T>(c, match);
-                if (found != null)
-                    return found;
-            }
-            return null;
-        }
-
         static string Texts(Control root)
         {
             return root.Text + "\n" + string.Join("\n", root.Controls.Cast<Control>().Select(Texts));
@@ -55,12 +42,7 @@ namespace TReX.Tests
         [Fact]
         public void BrowsedLicenseFileIsStoredAndTheLicenseIsStillRefused()
         {
-            TReX trex = new TReX("Recorder", null, null, null, null, new Button(), new MenuStrip(), new Label(), null);
-            trex.NotifyErrors = false;
-            trex.m_frmInfo.Dissapear();
-            XPathNodeIterator flexgui = new XPathDocument(new StringReader("<trex><flexgui/></trex>")).CreateNavigator().Select("/trex/flexgui");
-            flexgui.MoveNext();
-            trex.m_flexGUI = new global::FlexGUI.FlexGUI(flexgui, null);
+            TReX trex = WithSettings(NewTReX());
             string licenseFile = Path.GetTempFileName();
 
             // The file dialog is answered by typing the file name and pressing Open.

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
+using static TReX.Tests.TestHelpers;
 
 namespace TReX.Tests
 {
@@ -13,14 +14,6 @@ namespace TReX.Tests
     /// </summary>
     public class SessionTests
     {
-        static TReX NewTReX()
-        {
-            TReX trex = new TReX("Recorder", null, null, null, null, new Button(), new MenuStrip(), new Label(), null);
-            trex.NotifyErrors = false;
-            trex.m_frmInfo.Dissapear();
-            return trex;
-        }
-
         /// <summary>
         /// Two recordings of two tracks, each with one media file, a user field and a marker.
         /// </summary>
