@@ -99,10 +99,17 @@ namespace TReX.Tests
             StartRecording();
             Recording before = r.Get<Recording>("m_recording");
             Session beforeSession = r.Get<Session>("m_session");
+            // Under Mono a name made unique with "\(1)" lands beside the date folder: count the data folder
+            string data = Path.GetDirectoryName(Path.GetDirectoryName(beforeSession.SessionFile));
+            int sessions = Directory.GetFiles(data, "*.txs", SearchOption.AllDirectories).Length;
             r.Do(() => iTReX.RemoteRequest("record", "split"));
             Assert.True(r.WaitFor(() => IsRecording && !r.Get<bool>("IsOverlapping") && r.Get<Recording>("m_recording") != before, 15), r.LastBox());
             Assert.True(File.Exists(beforeSession.SessionFile));
+            Assert.NotNull(before.Stop.Time);
+            Assert.DoesNotContain("unknown", File.ReadAllText(beforeSession.SessionFile));
             StopRecording();
+            // One new session only, the one that goes on recording
+            Assert.Equal(sessions + 1, Directory.GetFiles(data, "*.txs", SearchOption.AllDirectories).Length);
         }
 
         [Fact]

@@ -30,7 +30,7 @@ namespace TReX
         #region Methods
         /// <summary>
         /// Splits the running recording into a new session while the old files keep being written
-        /// for overlapSeconds, then stops the old part and starts the new one. Returns false when
+        /// for overlapSeconds, then closes and saves the old part while the new one goes on. Returns false when
         /// nothing is recording, when preparing the new recording fails, or when an exception is
         /// caught; true only means the overlap timers were started.
         /// </summary>
@@ -187,93 +187,19 @@ namespace TReX
                 {
                     overlapTimer.Interval = 1;
                 }
-                overlapTimer.Tick += delegate(Object o, System.EventArgs e)
-                {
-                    // Skips a tick that arrives when no old recording is pending.
-                    if (this.m_oldRecording == null)
-                    {
-                        return;
-                    }
-
-                    // Stopped at once so the tick cannot fire again while the handler sleeps or
-                    // runs.
-                    overlapTimer.Stop();
-                    // Timer ticks can arrive late or early compared with overlapTimer2's count.
-                    // Sleeping for the remainder makes sure the full overlap has run. For example,
-                    // a 5 s overlap with 4800 ms counted sleeps 200 ms. This blocks the UI thread
-                    // for that time.
-                    int remainingMS = overlapSeconds*1000-this.m_currentOverlapInMiliseconds;
-                    
-                    if (remainingMS > 0)
-                    {
-                        Thread.Sleep(remainingMS);
-                    }
-
-                    overlapTimer2.Stop();                  
-            
-                    //move forward recording channels by stopping all that was recording before the overlap
-                    //until then, the GUI will only show the info about the recording needing to be stopped
-
-                    // Restore old recording and session != null
-                    this.m_recording = this.m_oldRecording;
-                    this.m_session = this.m_oldSession;
-                    this.m_referenceMS = this.m_referenceMSBeforeSplit;
-
-                    // Pause new recording until we are done exporting to avoid forced keying by new recording
-                    // when there is inactivity on channel inputs
-                    SetRecordingStateDirect(RECORDING_STATE.RECORDING_RETAKE);
-
-                    if (centralExporting)
-                    {                       
-                        // When exporting, the old part is handed to the background export using
-                        // the names captured before the split, with the same id that was used for
-                        // the export status.
-                        SilentExportSession(id,oldFileNamesToBeExported, oldMarkerFileNameToBeExported, oldArchiveNamesToBeExported);
-                    }
-                    else
-                    {
-                       // A stop goes through RecordingGo, saves the session and then moves the
-                       // state to idle through SetRecordingStateDirect.
-                       SetRecordingStateDirect(RECORDING_STATE.RECORDING_STOP);
-                    }                    
-                    
-                    // Flips each media range back to the opposite of the value set during the
-                    // split, so the next RecordingGo writes to the output that has just been
-                    // freed.
-                    for (int i = 1; i <= m_trex.m_channels; i++)
-                    {
-                        // Get track from new recording
-                        Track currentTrack = (Track)this.m_recording.TrackList[i - 1];
-                        if (currentTrack.Name != null && !"".Equals(currentTrack.Name) && currentTrack.MediaList.Count > 0)
-                        {
-                            // Get media from current recording and update it's noutputs 
-                            Media currentMedia = (Media)currentTrack.MediaList[0];
-
-                            if (initialStates[i-1] == 0)
-                            {
-                                currentMedia.OutputIdRange = Media.OutputRange.NORMAL;
-                            }
-                            else
-                            {
-                                currentMedia.OutputIdRange = Media.OutputRange.SUFFIXED;
-                            }                           
-                        }
-                    }
-
-                    this.m_session.PopulateTreeView(this.trvSessionInfo, true, true, true);
-                    
-                    //reset timer
-                    this.m_currentOverlapInMiliseconds =0;
-                    this.IsOverlapping = false;
-                    overlapTimer.Stop();   
-
-                    // Prepares the session again, then restarts through RecordingGo and queues
-                    // START on the recording thread so the state and notifications follow.
-                    this.Prepare4Recording(true);
-                    AddMarker("TReX", null, "Start recording", null);
-                    this.RecordingGo(RECORDING_STATE.RECORDING_START, false);
-                    SetRecordingState(RECORDING_STATE.RECORDING_START);                  
-                };
+                // After the overlap, the handler closes the old recording's outputs, saves the old
+                // session with its stop time and hands it to the background export.
+                OverlapTimerContext overlapTimerContext = new OverlapTimerContext();
+                overlapTimerContext.overlap = new OverlapContext();
+                overlapTimerContext.overlap.form = this;
+                overlapTimerContext.overlap.id = id;
+                overlapTimerContext.overlap.overlapSeconds = overlapSeconds;
+                overlapTimerContext.oldFileNamesToBeExported = oldFileNamesToBeExported;
+                overlapTimerContext.oldMarkerFileNameToBeExported = oldMarkerFileNameToBeExported;
+                overlapTimerContext.oldArchiveNamesToBeExported = oldArchiveNamesToBeExported;
+                overlapTimerContext.overlapTimer = overlapTimer;
+                overlapTimerContext.overlapTimer2 = overlapTimer2;
+                overlapTimer.Tick += new EventHandler(overlapTimerContext.OnOverlapTimerElapsed);
                 
                 overlapTimer.Start();
                 overlapTimer2.Start();                
