@@ -121,6 +121,14 @@ namespace TReX.Tests
             Assert.Equal(55, r.Call(() => ((Slider)r.Get<ArrayList>("m_inputSliderList")[0]).Value));
             Assert.Equal(7, r.Call(() => ((Slider)r.Trex.m_channelSliderList[1]).Value));
             Assert.Equal(0, r.Call(() => ((Slider)r.Trex.m_channelSliderList[0]).Value));
+
+            // The audio engine got both: the input's volume and the gain of channel 2's block (24)
+            string io = Path.GetTempFileName(), apf = Path.GetTempFileName();
+            r.Do(() => { r.Trex.m_audioMatrix.IOSerializeToFile(io); r.Trex.m_audioMatrix.ApfSerializeToFile(apf); });
+            Assert.Contains("[inputparamset idinput=1001 name=volume value=55/]", File.ReadAllText(io));
+            Assert.Contains("[blockparamset,24,kneelist,-100 -100 -17 -10 0 0]", File.ReadAllText(apf));
+            File.Delete(io);
+            File.Delete(apf);
         }
 
         [Fact]
@@ -294,7 +302,9 @@ namespace TReX.Tests
             {
                 StartRecording();
                 Thread.Sleep(1000);
-                StopRecording();
+                // Stopped over TCCP, which stores the central settings first, as the stop button does
+                r.Form.OnCall(null, "RecordingStop", null);
+                Assert.True(r.WaitFor(() => State == RECORDING_STATE.RECORDING_IDLE && !r.Get<bool>("WeAreRecording"), 15), r.LastBox());
                 ToolStripItem status = r.Call(() => ((StatusStrip)r.Form.Controls.Find("stsStatus", true)[0]).Items["toolStripStatusExport"]);
                 Assert.True(r.WaitFor(() => status.Text.StartsWith("Last successful export") && !r.Get<bool>("ExportingInBackground"), 30), r.Call(() => status.Text));
                 Assert.NotEqual("unknown", r.Call(() => status.Text.Substring("Last successful export: ".Length)));

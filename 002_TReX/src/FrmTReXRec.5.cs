@@ -1109,6 +1109,7 @@ namespace TReX
                     SetRecordingState(RECORDING_STATE.RECORDING_STARTING);
                     break;
                 case "RecordingStop":
+                    StoreCentralSettingsInFlexGUI();
                     SetRecordingState(RECORDING_STATE.RECORDING_STOPPING);
                     break;
                 case "RecordingPause":

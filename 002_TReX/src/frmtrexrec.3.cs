@@ -636,6 +636,7 @@ namespace TReX
                             this.AddMarker("TReX", null, "Idle", null);
                         }
                         this.WeAreRecording = false;
+                        SetButtonState(this.btnRecordingPause, true, GLOW_STATE.GLOW_OFF);
                         break;
 
                     case RECORDING_STATE.RECORDING_START:
@@ -769,6 +770,7 @@ namespace TReX
 
                         // Now we are recording
                         this.WeAreRecording = true;
+                        SetButtonState(this.btnRecordingPause, true, GLOW_STATE.GLOW_OFF);
 
                         // Add markers 
                         this.AddMarker("TReX", null, "Restart recording", null);

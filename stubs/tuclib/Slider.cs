@@ -12,13 +12,18 @@ namespace tuclib.src
         void SliderValueChanged(Slider slider, string id);
     }
 
+    /// <summary>
+    /// The fader types. Names that mean one type share its value, as RECORDING_STATE's do.
+    /// </summary>
     public enum SLIDER_TYPE
     {
         INPUT,
         GAIN,
         DYNAMICS,
-        BlockIdBased,
-        BlockAndChannelIdBased
+        /// <summary>An input's fader, its id the input id.</summary>
+        BlockIdBased = INPUT,
+        /// <summary>A channel's fader, its id the channel's block.</summary>
+        BlockAndChannelIdBased = GAIN
     }
 
     /// <summary>
