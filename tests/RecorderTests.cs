@@ -83,6 +83,8 @@ namespace TReX.Tests
 
             r.Do(() => iTReX.RemoteRequest("record", "start"));
             Assert.True(r.WaitFor(() => State == RECORDING_STATE.RECORDING_RESTART && r.Call(() => iTReX.GetTimeOffset()) > held + TimeSpan.FromMilliseconds(500), 10));
+            // The pause button, off while paused, can pause again
+            Assert.True(r.Call(() => r.Form.Controls.Find("btnRecordingPause", true)[0].Enabled));
 
             StopRecording();
             Session session = r.Get<Session>("m_session");
