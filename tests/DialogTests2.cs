@@ -83,9 +83,10 @@ namespace TReX.Tests
             Assert.Equal("Room 1", shown);
             Button(frm, "OK").PerformClick();
 
-            // Blank lines are dropped and choices trimmed; OK of the definition keeps the list.
+            // Blank lines are dropped and choices trimmed; OK of the definition keeps the list and the maximum length.
             SessionFieldDefinition field = (SessionFieldDefinition)definition.SessionFieldDefinitionList[0];
             Assert.Equal(new object[] { "Room 1", "Room 2" }, field.DataList.ToArray());
+            Assert.Equal(20, field.Maxlength);
         }
 
         [Fact]
@@ -107,6 +108,25 @@ namespace TReX.Tests
 
             SessionFieldDefinition field = (SessionFieldDefinition)definition.SessionFieldDefinitionList[0];
             Assert.Equal(new object[] { "Room 1" }, field.DataList.ToArray());
+        }
+
+        [Fact]
+        public void SubstractTimestampSeconds_OnlyOkWithANumberChangesThem()
+        {
+            TReX trex = NewTReX();
+            trex.m_markerSubstractTime = 5;
+            foreach (string[] answer in new[] { new[] { "9", "Cancel" }, new[] { "nine", "OK" }, new[] { "9", "OK" } })
+            {
+                using (Answer<FrmMessage>(m =>
+                {
+                    Find<TextBox>(m).Text = answer[0];
+                    Find<Button>(m, b => b.Visible && b.Text == answer[1]).PerformClick();
+                }))
+                {
+                    trex.SetSubstractTimestampSeconds();
+                }
+                Assert.Equal(answer[0] == "9" && answer[1] == "OK" ? 9 : 5, trex.m_markerSubstractTime);
+            }
         }
 
         [Fact]

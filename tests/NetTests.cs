@@ -168,6 +168,14 @@ namespace TReX.Tests
 					Assert.True(DateTime.Now < until, "The start link did not start a recording");
 					page = web.DownloadString("http://127.0.0.1:" + port + "/http/index.html");
 				}
+				Assert.Contains("bgcolor=\"#FF0000\"", page);
+
+				// Paused and resumed, the state cell shows the recording colour again
+				web.DownloadString("http://127.0.0.1:" + port + "/http/index.html?Name=record&Value=pause");
+				Assert.True(m_recorder.WaitFor(() => m_recorder.Get<RECORDING_STATE>("m_recordingState") == RECORDING_STATE.RECORDING_PAUSE, 10));
+				web.DownloadString("http://127.0.0.1:" + port + "/http/index.html?Name=record&Value=start");
+				Assert.True(m_recorder.WaitFor(() => m_recorder.Get<RECORDING_STATE>("m_recordingState") == RECORDING_STATE.RECORDING_RESTART, 10));
+				Assert.Contains("bgcolor=\"#FF0000\"", web.DownloadString("http://127.0.0.1:" + port + "/http/index.html"));
 				web.DownloadString("http://127.0.0.1:" + port + "/http/index.html?Name=record&Value=stop");
 			}
 			finally

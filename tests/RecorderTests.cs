@@ -198,15 +198,61 @@ namespace TReX.Tests
                 Marker[] added = r.Call(() => old.MarkerList.ToArray());
                 Assert.Equal(new[] { "2", "5", "6" }, added.Select(m => m.ID).ToArray());
                 Assert.Equal(TimeSpan.FromSeconds(62), added[0].TimeOffset);
+
+                // "Block User markers when paused" asks for no user marker in a pause, but does while recording
+                r.Set("m_b_blockMarkerUserPause", true);
+                Assert.True(UserMarkerAsked(RECORDING_STATE.RECORDING_START));
+                Assert.False(UserMarkerAsked(RECORDING_STATE.RECORDING_PAUSE));
+                Assert.False(UserMarkerAsked(RECORDING_STATE.RECORDING_PAUSE_VOX));
             }
             finally
             {
+                r.Set("m_b_blockMarkerUserPause", false);
                 r.Set("m_recordingState", state);
                 r.Set("IsOverlapping", false);
                 r.Set("m_oldRecording", null);
                 r.Set("m_b_blockMarkerTCCPPause", false);
                 r.Set("m_b_blockMarkerDefaultStop", false);
                 r.Set("m_b_blockMarkerWebStop", false);
+            }
+        }
+
+        /// <summary>Adds a user marker in the given state; true when its dialog was shown (it is cancelled).</summary>
+        private bool UserMarkerAsked(RECORDING_STATE state)
+        {
+            r.Set("m_recordingState", state);
+            MethodInfo addUserMarker = typeof(FrmTReXRec).GetMethod("AddUserMarker", BindingFlags.Instance | BindingFlags.NonPublic);
+            IAsyncResult call = r.Form.BeginInvoke((MethodInvoker)(() => addUserMarker.Invoke(r.Form, null)));
+            bool asked = r.WaitFor(() => call.IsCompleted || Application.OpenForms.OfType<FrmMarker>().Any(f => f.Visible), 10) && !call.IsCompleted;
+            r.Do(() => { foreach (FrmMarker f in Application.OpenForms.OfType<FrmMarker>().ToArray()) f.DialogResult = DialogResult.Cancel; });
+            r.Form.EndInvoke(call);
+            return asked;
+        }
+
+        [Fact]
+        public void Timeline_zoom_buttons_show_in_the_horizontal_view_only()
+        {
+            // Behind the MetaData licence check: the markers panel is shown as SetGUI2License shows it with a licence
+            string saved = r.Variable("timelineViewMode");
+            Control panel = r.Call(() => r.Form.Controls.Find("pnlMarkers", true)[0]);
+            Control zoomIn = r.Call(() => r.Form.Controls.Find("btnTimeLineZoomIn", true)[0]);
+            try
+            {
+                r.Do(() => panel.Visible = true);
+                foreach (string view in new[] { "HORIZONTAL", "VERTICAL_LAST_ON_TOP" })
+                {
+                    r.SetVariable("timelineViewMode", view);
+                    r.Do(() => r.Trex.UpdateTimelineAppearance());
+                    r.Run("ShowTimeLineParameters");
+                    Assert.Equal(view == "HORIZONTAL", r.Call(() => zoomIn.Visible));
+                }
+            }
+            finally
+            {
+                r.SetVariable("timelineViewMode", saved);
+                r.Do(() => r.Trex.UpdateTimelineAppearance());
+                r.Run("ShowTimeLineParameters");
+                r.Do(() => panel.Visible = false);
             }
         }
 

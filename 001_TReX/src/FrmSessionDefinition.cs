@@ -75,7 +75,7 @@ namespace TReX
                     row.Cells[3].Value = sessionFieldDefinition.Required;
                     row.Cells[4].Value = sessionFieldDefinition.Fixed;
                     row.Cells[5].Value = sessionFieldDefinition.Adjustable;
-                    row.Cells[6].Value = sessionFieldDefinition.Maxlength;
+                    row.Cells[6].Value = sessionFieldDefinition.Maxlength.ToString();
                     // Width goes in as text so that NoNullInt parses it back on save.
                     row.Cells[7].Value = sessionFieldDefinition.Width.ToString();
                     // The row Tag carries the field's selectable values; it is edited through the

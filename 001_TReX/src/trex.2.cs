@@ -1498,10 +1498,13 @@ namespace TReX
             try
             {
                 string input;
-                Ask4Input("Give input", "Enter the number of seconds to substract", "When a marker is added manually, this number of seconds will be substracted from it's timestamp. Use this setting to put the marker back into time.", false, m_markerSubstractTime.ToString(), out input, 400, 300, false, null);
-                // When the dialog is cancelled or the input is not a number, TryParse sets
-                // m_markerSubstractTime to 0 instead of keeping the old value.
-                Int32.TryParse(input, out m_markerSubstractTime);
+                int seconds;
+                // Only OK with a number changes the value; Cancel or a non-number keeps it.
+                if (DialogResult.OK == Ask4Input("Give input", "Enter the number of seconds to substract", "When a marker is added manually, this number of seconds will be substracted from it's timestamp. Use this setting to put the marker back into time.", false, m_markerSubstractTime.ToString(), out input, 400, 300, false, null)
+                    && Int32.TryParse(input, out seconds))
+                {
+                    m_markerSubstractTime = seconds;
+                }
             }
             catch (Exception exc)
             {

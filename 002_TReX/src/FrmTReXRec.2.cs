@@ -305,6 +305,7 @@ namespace TReX
 											arg.ValueOut = "000000";
 											break;
 										case RECORDING_STATE.STATE_RECORD:
+										case RECORDING_STATE.RECORDING_RESTART:
 										case RECORDING_STATE.STATE_ANALYZE:
 										case RECORDING_STATE.STATE_AUTOISOLATE:
 											// ToArgb in hex includes the alpha byte. Substring(2)

@@ -514,7 +514,7 @@ namespace TReX
                 // marker request for its own recording states.
                 if (m_b_blockMarkerUserPause)
                 {
-                    if (m_recordingState == RECORDING_STATE.RS_RECORDING || m_recordingState == RECORDING_STATE.RS_PAUSING)
+                    if (m_recordingState == RECORDING_STATE.RS_PAUSING || m_recordingState == RECORDING_STATE.RECORDING_PAUSE_VOX)
                     {
                         return;
                     }

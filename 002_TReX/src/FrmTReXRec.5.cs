@@ -48,14 +48,15 @@ namespace TReX
                 m_trex.m_timeLine.ShowOffset = false;
                 m_trex.m_timeLine.OnMarkerEdit += new EventHandler(m_timeLine_OnMarkerEdit);
 
-                // SET LICENSING FROM THE APPLICATION, IF NECESSARY
-                // ------------------------------------------------
-                SetGUI2License();
-
                 if (m_trex.Initialize(pnlAudio) == false)
                 {
                     Close();
                 }
+
+                // SET LICENSING FROM THE APPLICATION, IF NECESSARY
+                // ------------------------------------------------
+                // After Initialize: the licence can be checked only once the settings are read
+                SetGUI2License();
 
                 // INITIALIZE RECORDING RELATED VARS
                 // ---------------------------------

@@ -16,16 +16,17 @@ namespace tuclib.src
         void Error(string err, string info);
     }
 
-    /// <summary>Layout of the timeline: the axis runs across, or down with the last time on top or at the bottom.</summary>
+    /// <summary>
+    /// Layout of the timeline: the axis runs across, or down with the last time on top or at the
+    /// bottom. Names that mean one view share its value, as RECORDING_STATE's do.
+    /// </summary>
     public enum VIEW_MODE
     {
         HORIZONTAL,
         VERTICAL_LAST_ON_TOP,
         VERTICAL_LAST_ON_BOTTOM,
-        /// <summary>Across, the axis labelled in minutes from the start.</summary>
-        VIEW_MINUTES,
-        /// <summary>Across, the full time with the zoom buttons.</summary>
-        VM_FULLTIME
+        VIEW_MINUTES = HORIZONTAL,
+        VM_FULLTIME = HORIZONTAL
     }
 
     public enum DOCKING_MODE
@@ -422,8 +423,6 @@ namespace tuclib.src
 
         private string TickLabel(DateTime time)
         {
-            if (ViewMode == VIEW_MODE.VIEW_MINUTES)
-                return (time - m_minimum).TotalMinutes.ToString("0.#", CultureInfo.InvariantCulture) + " min";
             return UseMarkerOffset ? FormatSpanString(time - m_minimum) : FormatTimeString(time);
         }
 
