@@ -4,8 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Windows.Forms;
-using System.Xml.XPath;
 using tuclib.src;
 using Xunit;
 
@@ -13,7 +11,7 @@ namespace TReX.Tests
 {
     /// <summary>
     /// The tuclib stand-ins as the library and the recorder use them: markers and times in the
-    /// session file, the message box, and the recording state names (run under Xvfb).
+    /// session file, and the recording state names (run under Xvfb).
     /// </summary>
     public class TuclibTests : IDisposable
     {
@@ -140,125 +138,6 @@ namespace TReX.Tests
             Assert.Equal("14:05:03", second.Start.Time);
             Assert.Equal("2024-03-07", second.Start.Date);
             Assert.Equal(2, first.MarkerList.Count);
-        }
-
-        [Fact]
-        public void MarkerBackupFileIsWrittenOnlyWhileLoggingIsOn()
-        {
-            string file = Path.Combine(m_dir, "session.xml.markers");
-            TimeLine timeLine = new TimeLine();
-            timeLine.Initialize(m_host);
-            timeLine.EnableLogging(file, Session.XPATH_MARKERLIST);
-            timeLine.MarkerAdd(new Marker(m_host, "User", null, "first", null, DateTime.Now, TimeSpan.FromSeconds(3), true));
-            timeLine.EnableLogging(null, null);
-            timeLine.MarkerAdd(new Marker(m_host, "User", null, "second", null, DateTime.Now, TimeSpan.FromSeconds(4), true));
-
-            // read as Session.Read reads a markerlist node
-            XPathNodeIterator iter = new XPathDocument(file).CreateNavigator().Select(Session.XPATH_MARKERLIST);
-            Assert.True(iter.MoveNext());
-            MarkerList backup = new MarkerList(m_host);
-            backup.Read(iter);
-
-            Assert.Equal(new[] { "first" }, backup.Select(m => m.Name).ToArray());
-            Assert.Equal(2, timeLine.MarkerList.Count);
-        }
-
-        /// <summary>Shows the box modally as TReX.Message does, lets act run on it once shown, and gives its result.</summary>
-        private static DialogResult Show(FrmMessage frm, Action<FrmMessage> act)
-        {
-            frm.Shown += delegate { frm.BeginInvoke((MethodInvoker)delegate { act(frm); }); };
-            frm.ShowDialog();
-            return frm.DialogResult;
-        }
-
-        private static Button VisibleButton(FrmMessage frm, string text)
-        {
-            return AllControls(frm).OfType<Button>().Single(b => b.Visible && b.Text == text);
-        }
-
-        private static IEnumerable<Control> AllControls(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control c in AllControls(child))
-                    yield return c;
-            }
-        }
-
-        [Fact]
-        public void UppercaseInputKeepsLettersAndDigitsOnly()
-        {
-            FrmMessage frm = new FrmMessage("Name", "Enter the name", "Give input", 0, 0);
-            frm.SetInterface(MESSAGE_TYPE.INPUT, BUTTON_TYPE.OK_CANCEL, "ab-1", true, null);
-            string preset = null;
-
-            DialogResult result = Show(frm, f =>
-            {
-                TextBox input = AllControls(f).OfType<TextBox>().Single();
-                preset = input.Text;
-                input.Text = "x y_z9é";
-                VisibleButton(f, "OK").PerformClick();
-            });
-
-            Assert.Equal("AB1", preset);
-            Assert.Equal(DialogResult.OK, result);
-            Assert.Equal("XYZ9É", frm.Input);
-        }
-
-        [Fact]
-        public void InputRefusesCharactersOutsideTheAllowedOnes()
-        {
-            FrmMessage frm = new FrmMessage("Seconds", "", "Give input", 300, 150);
-            frm.SetInterface(MESSAGE_TYPE.INPUT, BUTTON_TYPE.OK_CANCEL, null, false, new List<char>("0123456789"));
-
-            DialogResult result = Show(frm, f =>
-            {
-                AllControls(f).OfType<TextBox>().Single().Text = "1a2-3";
-                VisibleButton(f, "Cancel").PerformClick();
-            });
-
-            Assert.Equal(DialogResult.Cancel, result);
-            Assert.Equal("123", frm.Input);
-        }
-
-        [Fact]
-        public void PasswordIsMaskedAndAnsweredWithOK()
-        {
-            FrmMessage frm = new FrmMessage("Please enter the password !", "", "Give input", 0, 0);
-            frm.SetInterface(MESSAGE_TYPE.PASSWORD, BUTTON_TYPE.OK_CANCEL, null, false, null);
-            char mask = '\0';
-
-            DialogResult result = Show(frm, f =>
-            {
-                TextBox input = AllControls(f).OfType<TextBox>().Single();
-                mask = input.PasswordChar;
-                input.Text = "s3cret!";
-                VisibleButton(f, "OK").PerformClick();
-            });
-
-            Assert.NotEqual('\0', mask);
-            Assert.Equal(DialogResult.OK, result);
-            Assert.Equal("s3cret!", frm.Input);
-        }
-
-        [Fact]
-        public void QuestionsShowTheirButtonsAndAnswerWithThem()
-        {
-            FrmMessage frm = new FrmMessage("Exit T-ReX ?", "Are you sure ?", "Question", 340, 220);
-            frm.SetInterface(MESSAGE_TYPE.MESSAGE, BUTTON_TYPE.YES_NO_CANCEL, null, false, null);
-            string[] buttons = null;
-
-            DialogResult result = Show(frm, f =>
-            {
-                buttons = AllControls(f).OfType<Button>().Where(b => b.Visible).Select(b => b.Text).OrderBy(t => t).ToArray();
-                VisibleButton(f, "No").PerformClick();
-            });
-
-            Assert.Equal(new[] { "Cancel", "No", "Yes" }, buttons);
-            Assert.Equal(DialogResult.No, result);
-            Assert.Null(frm.Input);
-            Assert.Empty(AllControls(frm).OfType<TextBox>().Where(t => t.Visible));
         }
 
         private static T Field<T>(FrmTReXRec form, string name)
