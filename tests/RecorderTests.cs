@@ -183,8 +183,16 @@ namespace TReX.Tests
             r.Set("m_b_blockMarkerTCCPPause", true);
             r.Set("m_b_blockMarkerDefaultStop", true);
             r.Set("m_b_blockMarkerWebStop", true);
+            FieldInfo licensed = typeof(TReXLicense).GetField("m_b_licensed", BindingFlags.Instance | BindingFlags.NonPublic);
+            TReXLicense license = r.Trex.LicenseApplication;
             try
             {
+                // The demo recorder stores no marker, not even in the old recording
+                r.Set("m_recordingState", RECORDING_STATE.RECORDING_START);
+                r.Do(() => iTReX.AddMarker("TReX", "0", "demo", null));
+                Assert.Empty(r.Call(() => old.MarkerList.ToArray()));
+
+                r.Do(() => licensed.SetValue(license, true));
                 r.Set("m_recordingState", RECORDING_STATE.RECORDING_PAUSE);
                 r.Do(() => iTReX.AddMarker("TCCP", "1", "blocked: TCCP in pause", null));
                 r.Do(() => iTReX.AddMarker("WebMarker", "2", "web in pause", null));
@@ -207,6 +215,7 @@ namespace TReX.Tests
             }
             finally
             {
+                r.Do(() => licensed.SetValue(license, false));
                 r.Set("m_b_blockMarkerUserPause", false);
                 r.Set("m_recordingState", state);
                 r.Set("IsOverlapping", false);

@@ -875,8 +875,8 @@ namespace TReX
 		/// Adds a marker (TCCP, plug-in, VOX and recording events) at the current time and
 		/// recording offset. The block-markers settings of its type (Web, User, TCCP; any other
 		/// type counts as Default) drop it while the recording pauses or stands still, and the
-		/// mic on/off settings drop those events. While a split overlaps, the marker also goes to
-		/// the old recording, as AddUserMarker does.
+		/// mic on/off settings drop those events. While a split overlaps and the licence allows
+		/// markers, the marker also goes to the old recording, as AddUserMarker does.
 		/// </summary>
 		public void AddMarker(string type, string id, string name, string info)
 		{
@@ -901,7 +901,7 @@ namespace TReX
 
 				DateTime time = m_trex.GetTime();
 				m_trex.AddMarker(type, id, name, info, time, GetTimeOffset());
-				if (IsOverlapping && m_oldRecording != null)
+				if (IsOverlapping && m_oldRecording != null && m_trex.LicenseApplication.MetaData)
 				{
 					m_oldRecording.MarkerList.Add(type, id, name, info, time, TimeSpan.FromMilliseconds(m_referenceMSBeforeSplit + m_currentOverlapInMiliseconds), true);
 				}
