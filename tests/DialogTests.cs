@@ -114,6 +114,14 @@ namespace TReX.Tests
             foreach (string name in new string[] { "s1_channel1.wav", "s1_channel2.wav", "s1.txs" })
                 Assert.Contains(copied, f => f.EndsWith(name));
             Assert.Contains("s1_channel2.wav", frmExport.Progress);
+
+            // A folder that cannot be made (a file stands there) ends the export with the error.
+            string blocked = Path.Combine(m_dir, "blocked");
+            File.WriteAllText(blocked, "");
+            trex.m_flexGUI.SetVariable(TReX.VARIABLE_EXPORT_ROOT_FOLDER, blocked + "/", false, false);
+            frmExport = RunExport(trex, NewRecordedSession(trex, Path.Combine(m_dir, "data")));
+            Assert.False(frmExport.Visible);
+            Assert.Contains(blocked, frmExport.Error);
         }
 
         [Fact]
@@ -178,6 +186,12 @@ namespace TReX.Tests
 
             Assert.False(frmExport.Visible);
             Assert.Contains("127.0.0.1:1", frmExport.Error);
+
+            // A port that is not a number ends the export with the error too.
+            trex.m_flexGUI.SetVariable(TReX.VARIABLE_EXPORT_FTP_PORT, "x", false, false);
+            frmExport = RunExport(trex, NewRecordedSession(trex, Path.Combine(m_dir, "data")));
+            Assert.False(frmExport.Visible);
+            Assert.Contains("127.0.0.1:x", frmExport.Error);
         }
 
         [Fact]

@@ -111,6 +111,43 @@ namespace TReX.Tests
         }
 
         [Fact]
+        public void Ok_GivesAMistypedWidthTheDefault_ACheckboxWithoutFirstValueSaves()
+        {
+            TReX trex = NewTReX();
+            SessionDefinition definition = new SessionDefinition(1);
+            FrmSessionDefinition frm = NewSessionDefinitionForm(trex, definition);
+            ((DataGridView)Field(frm, "dagSession")).Rows[0].Cells[7].Value = "1x";
+            Button(frm, "OK").PerformClick();
+            Assert.Equal(10, ((SessionFieldDefinition)definition.SessionFieldDefinitionList[0]).Width);
+
+            definition.SessionFieldDefinitionList.Add(new SessionFieldDefinition("2", "agree", "Agree", 10, FIELD_TYPE.CHECKBOX,
+                false, false, false, 10, null, "true", null, null));
+            System.IO.StringWriter text = new System.IO.StringWriter();
+            System.Xml.XmlTextWriter tw = new System.Xml.XmlTextWriter(text);
+            definition.Save(tw);
+            tw.Close();
+            Assert.Contains("default=\"true\" first=\"False\"", text.ToString());
+        }
+
+        [Fact]
+        public void FileOpenDialog_CancelGivesNoFileName()
+        {
+            FlexPlugInTReX plugIn = new FlexPlugInTReX(null, null, NewTReX(), null);
+            using (Answer<Form>(d => d.DialogResult = DialogResult.Cancel))
+            {
+                Assert.Null(plugIn.DlgFileOpen("preset.txs", "Open", System.IO.Path.GetTempPath(), "*.txs|*.txs", 1, "txs", false));
+            }
+        }
+
+        [Fact]
+        public void WizardPage_ShowsEachAddedProgressItem()
+        {
+            trex.wizard.TReXWizardPage page = new trex.wizard.TReXWizardPage(Color.Black);
+            page.AddProgressItem(new System.Collections.Generic.List<string> { "Session", "Channels" });
+            Assert.Equal(new object[] { "Session", "Channels" }, ((ListBox)Field(page, "lstProgress")).Items.Cast<object>().ToArray());
+        }
+
+        [Fact]
         public void SubstractTimestampSeconds_OnlyOkWithANumberChangesThem()
         {
             TReX trex = NewTReX();

@@ -53,6 +53,55 @@ namespace TReX.Tests
             timer.Dispose();
             return result;
         }
+
+        [Fact]
+        public void Initialize_AppliesTheConfigFile_AndFailsWithoutFlexGUISettings()
+        {
+            string cwd = Directory.GetCurrentDirectory();
+            string dir = Path.Combine(Path.GetTempPath(), "trex_init_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                Directory.SetCurrentDirectory(dir);
+                File.WriteAllText(TReXCore.CONFIGFILE_CONFIG, "<trex><flexgui><global><variable name=\"markerSubstractTime\">5</variable>"
+                    + "<variable name=\"dataDirectoryTemplate\">./data</variable></global></flexgui></trex>");
+                TReXCore trex = TestHelpers.NewTReX();
+                Assert.True(trex.Initialize(new Panel()));
+                Assert.Equal(5, trex.m_markerSubstractTime);
+
+                File.WriteAllText(TReXCore.CONFIGFILE_CONFIG, "<trex/>");
+                Assert.False(TestHelpers.NewTReX().Initialize(new Panel()));
+                File.Delete(TReXCore.CONFIGFILE_CONFIG);
+                Assert.False(TestHelpers.NewTReX().Initialize(new Panel()));
+            }
+            finally
+            {
+                Directory.SetCurrentDirectory(cwd);
+                Directory.Delete(dir, true);
+            }
+        }
+
+        [Fact]
+        public void SettingsHelper_SkipsAnInvalidFileAndServesEachApplicationItsOwnFile()
+        {
+            string app = "TReXTest" + Guid.NewGuid().ToString("N");
+            string folder = trex.src.SettingsHelper.CONFIGFILEFOLDER;
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, app + "ConfigBroken.xml"), "<not xml");
+            try
+            {
+                trex.src.SettingsHelper first = trex.src.SettingsHelper.GetInstance(app);
+                trex.src.SettingsHelper second = trex.src.SettingsHelper.GetInstance(app + "B");
+                Assert.NotEqual(first.MyConfigFile, second.MyConfigFile);
+            }
+            finally
+            {
+                foreach (string file in Directory.GetFiles(folder, app + "*"))
+                    File.Delete(file);
+                if (!Directory.EnumerateFileSystemEntries(folder).Any())
+                    Directory.Delete(folder);
+            }
+        }
     }
 
     /// <summary>FrmTReXRec.Config of the running recorder.</summary>

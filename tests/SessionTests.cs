@@ -65,6 +65,7 @@ namespace TReX.Tests
 
                 Session read = new Session(trex, file, true);
                 Assert.Equal(2, read.RecordingList.Count);
+                Assert.Empty(new Session(trex, Path.Combine(dir, "missing.txs"), true).RecordingList);
                 Assert.Equal(2, ((Recording)read.RecordingList[1]).TrackList.Count);
                 Assert.Equal(1, ((Recording)read.RecordingList[1]).MarkerList.Count);
                 string text = session.Serialize(true, true);
@@ -95,7 +96,8 @@ namespace TReX.Tests
             MarkerTreeContextMenuStrip menu = new MarkerTreeContextMenuStrip(trex, treeView);
             MarkerTreeNodeList list = new MarkerTreeNodeList(menu, treeView.Nodes, "Markers", "10:00:00");
             MarkerTreeNode marker = new MarkerTreeNode(menu, list.Nodes, "User", "7", "start", "a@@b", "10:01:00", "0:01:00");
-            new MarkerTreeNodeList(menu, list.Nodes, "New marker list", null);
+            MarkerTreeNodeList nested = new MarkerTreeNodeList(menu, list.Nodes, "New marker list", null);
+            new MarkerTreeNode(menu, nested.Nodes, "User", "8", "inner", null, "10:02:00", null);
             Assert.Equal(0, list.ImageIndex);
             Assert.Equal(1, marker.ImageIndex);
 
@@ -105,7 +107,8 @@ namespace TReX.Tests
             tw.Close();
 
             Assert.Equal("<markerlist name=\"Markers\"><marker name=\"start\" time=\"10:01:00\" timeoffset=\"0:01:00\" type=\"User\" id=\"7\">"
-                + "<info>a</info><info /><info>b</info></marker></markerlist>", sw.ToString());
+                + "<info>a</info><info /><info>b</info></marker><markerlist name=\"New marker list\"><marker name=\"inner\" time=\"10:02:00\" type=\"User\" id=\"8\" />"
+                + "</markerlist></markerlist>", sw.ToString());
         }
     }
 }

@@ -114,9 +114,11 @@ namespace TReX.Tests
         {
             Recording recording = FirstRecording(NewSession("split.xml"));
             DateTime start = new DateTime(2024, 3, 7, 9, 5, 3);
-            recording.MarkerList.Add("TReX", null, "Start recording", null, start, TimeSpan.Zero, true);
-            recording.MarkerList.Add("User", null, "hidden", null, start.AddMinutes(1), TimeSpan.FromMinutes(1), true);
-            recording.MarkerList.Add("TReX", null, "Pause", null, start.AddHours(5).AddMilliseconds(700), TimeSpan.FromHours(5), true);
+            // the list passed in, not in time order
+            MarkerList markers = new MarkerList(m_host);
+            markers.Add("TReX", null, "Pause", null, start.AddHours(5).AddMilliseconds(700), TimeSpan.FromHours(5), true);
+            markers.Add("User", null, "hidden", null, start.AddMinutes(1), TimeSpan.FromMinutes(1), true);
+            markers.Add("TReX", null, "Start recording", null, start, TimeSpan.Zero, true);
 
             // the marker filter of the timeline decides which markers are shown
             MarkerFilterList filter = new MarkerFilterList(m_host);
@@ -124,10 +126,10 @@ namespace TReX.Tests
             TimeLine timeLine = new TimeLine();
             timeLine.Initialize(m_host);
             timeLine.MarkerFilterList = filter;
-            timeLine.MarkerList = recording.MarkerList;
+            timeLine.MarkerList = markers;
 
             SessionItemList split = new SessionItemList(m_host, null);
-            Assert.True(recording.SplitByMarkerList(recording.MarkerList, split));
+            Assert.True(recording.SplitByMarkerList(markers, split));
 
             Assert.Equal(2, split.Count);
             Recording first = (Recording)split[0];

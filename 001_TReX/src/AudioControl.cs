@@ -46,7 +46,7 @@ namespace trex.src {
         private Pen m_forePen2;
 
         private Font m_font;
-        private int m_range;
+        private int m_range = 1;
         private bool m_b_showValue;
         private VISUALISATION m_visualisation;
         private Image m_image;
@@ -62,7 +62,8 @@ namespace trex.src {
             get { return m_forePen.Color; }
             set {
                 // The opaque pen draws the readout, alpha 144 the covered part and alpha 64 the
-                // rest; the alpha of the given color is dropped.
+                // rest; the alpha of the given color is dropped. The pens they replace are released.
+                if (m_forePen != null) { m_forePen.Dispose(); m_forePen1.Dispose(); m_forePen2.Dispose(); }
                 m_forePen = new Pen(Color.FromArgb(value.R, value.G, value.B));  // Das Foreground fuer die Waage
                 m_forePen1 = new Pen(Color.FromArgb(144, value.R, value.G, value.B));          // Das Foreground fuer die Waage
                 m_forePen2 = new Pen(Color.FromArgb(64, value.R, value.G, value.B));          // Das Foreground fuer die Waage
@@ -136,6 +137,7 @@ namespace trex.src {
                             e.Graphics.Transform = matrix;
                             e.Graphics.DrawImage(Image, 0, 0);
                             e.Graphics.ResetTransform();
+                            matrix.Dispose();
                         } else {
                             // GDI+ measures angles clockwise from 3 o'clock, so 270 starts both
                             // pies at the top, and together they cover the full circle.
@@ -151,7 +153,7 @@ namespace trex.src {
                             // image 16, readout 20 leaves 28, so Value 5 of 0..10 puts the image
                             // at 14.
                             alpha = (Value - Minimum) * (Width - Image.Width - (int)sizeF.Width) / (Maximum - Minimum);
-                            if (alpha > Minimum) {
+                            if (alpha > 0) {
                                 e.Graphics.DrawLine(m_forePen2, 0, Height / 2, alpha, Height / 2);
                             }
 
@@ -193,7 +195,7 @@ namespace trex.src {
                 // 64 px drag adds 64 * 10 / 128 = 5.
                 var value = m_refValue + ((x - m_refX) * (Maximum - Minimum) / (Range * Width));
 
-                Value = value < Minimum ? Minimum : value > Maximum ? Maximum : value;
+                m_value = value < Minimum ? Minimum : value > Maximum ? Maximum : value;
                 WheelValueChanged();
                 Invalidate();
             } catch (Exception) { }
@@ -225,6 +227,10 @@ namespace trex.src {
         protected override void Dispose(bool disposing) {
             if (disposing && components != null) {
                 components.Dispose();
+            }
+            if (disposing) {
+                m_forePen.Dispose(); m_forePen1.Dispose(); m_forePen2.Dispose(); m_font.Dispose();
+                if (m_backPen != null) m_backPen.Dispose();
             }
             base.Dispose(disposing);
         }

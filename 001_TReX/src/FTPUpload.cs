@@ -32,7 +32,7 @@ namespace TReX
 		override public void ThreadExport(object param)
 		{
 			// FTPClient Instanz
-			ftpclient.FtpClient ftpClient;
+			ftpclient.FtpClient ftpClient = null;
 
 			// Filelist für den Upload
 			ArrayList cfnames = new ArrayList();
@@ -66,11 +66,15 @@ namespace TReX
 				 	startInfo.UseShellExecute = false;
 					try
 					{
-						Process process = Process.Start(startInfo);
-						process.WaitForExit();
+						using(Process process = Process.Start(startInfo))
+						{
+							process.WaitForExit();
+							if(process.ExitCode != 0)
+								throw new Exception("7za exit code " + process.ExitCode);
+						}
 						m_frmExport.AddProgress("Successfully created ZIP archive " + entry.Key);
-						// Only archives whose 7za process started are uploaded; a failed archive
-						// is reported and then left out.
+						// Only archives that 7za made without an error are uploaded; a failed
+						// archive is reported and then left out.
 						cfnames.Add(entry.Key);
 					}
 					catch
@@ -96,7 +100,7 @@ namespace TReX
 				// An already-open connection counts as success, so the login still runs on it.
 				if (err != FTP_ERR.FTP_OK && FTP_ERR.FTP_ERR_ALREADY_OPEN != err) 
 				{
-					// On a connect failure, Close is skipped, and the end event below still fires.
+					// On a connect failure the end event below still fires.
 					m_frmExport.Error = "Can't connect to FTP erver '"+m_ip+":"+m_port+"'.";
 				}
 				else
@@ -137,8 +141,25 @@ namespace TReX
 				// EXPORT-Ende Event ausgeben
 				m_frmExport.NextFile(null, null);
 			}
-			catch(Exception)
+			catch(ThreadAbortException)
 			{
+				// Cancelled by the user: no error and no end event.
+			}
+			catch(Exception e)
+			{
+				// A failure, e.g. a port that is not a number, ends the export as a failed login does.
+				m_frmExport.Error = "FTP upload to '"+m_ip+":"+m_port+"' failed: " + e.Message;
+				lock(this)
+				{
+					m_threadExport = null;
+				}
+				m_frmExport.NextFile(null, null);
+			}
+			finally
+			{
+				// The connection is closed on every way out, also after an exception.
+				if(ftpClient != null)
+					ftpClient.Close();
 			}
 		}//ThreadExport()
 

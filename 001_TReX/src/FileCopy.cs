@@ -60,11 +60,14 @@ namespace TReX
 				 	startInfo.UseShellExecute = false;
 					try
 					{
-						// Only a failure to start the process lands in the catch. The exit code is
-						// never checked, so an archive counts as created whenever 7za ran, even if
-						// it wrote nothing.
-						Process process = Process.Start(startInfo);
-						process.WaitForExit();
+						// A failure to start the process or an error exit of 7za lands in the
+						// catch, so only archives made without an error count as created.
+						using(Process process = Process.Start(startInfo))
+						{
+							process.WaitForExit();
+							if(process.ExitCode != 0)
+								throw new Exception("7za exit code " + process.ExitCode);
+						}
 						m_frmExport.AddProgress("Successfully created ZIP archive " + entry.Key);
 						// Only archives that got this far are copied later; if none did, the
 						// export copies nothing and still reports its end.
@@ -106,8 +109,25 @@ namespace TReX
 				// EXPORT-Ende Event ausgeben
 				m_frmExport.NextFile(null, null);
 			}
-			catch(Exception)
+			catch(System.Threading.ThreadAbortException)
 			{
+				// Cancelled by the user: no error and no end event.
+			}
+			catch(Exception e)
+			{
+				// A failed copy, e.g. access denied, is shown and ends the export.
+				m_frmExport.Error = "Copy to '" + m_smbPath + "' failed: " + e.Message;
+				lock(this)
+				{
+					m_threadExport = null;
+				}
+				m_frmExport.NextFile(null, null);
+			}
+			finally
+			{
+				// The share connection is dropped on every way out.
+				if(m_smbPath.Trim().Length > 0)
+					PinvokeWindowsNetworking.disconnectRemote(m_smbPath);
 			}
 		}//ThreadExport()
 

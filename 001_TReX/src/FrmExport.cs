@@ -99,6 +99,14 @@ namespace TReX
         }
 
         /// <summary>
+        /// True when the export was an FTP upload.
+        /// </summary>
+        public bool FtpUpload
+        {
+            get{return m_export is FTPUpload;}
+        }
+
+        /// <summary>
         /// The progress lines of the export, one per line.
         /// </summary>
         public string Progress

@@ -106,10 +106,11 @@ namespace TReX
         /// <returns>Non-null part as an integer.</returns>
         private int NoNullInt(object obj)
         {
-            // Only string values are parsed; null or any non-string value gives 0. Non-numeric
-            // text, e.g. "12a", makes int.Parse throw.
-            if(obj is string)
-                return int.Parse((string)obj);
+            // Only string values are parsed; null, any non-string value or non-numeric text, e.g.
+            // "12a", gives 0.
+            int value;
+            if(obj is string && int.TryParse((string)obj, out value))
+                return value;
             return 0;
         }
 
@@ -231,6 +232,7 @@ namespace TReX
                     // The Tag is replaced only when the data dialog returns OK.
                     if (DialogResult.OK == f.ShowDialog())
                         row.Tag = f.Data;
+                    f.Dispose();
                 }
             }
         }

@@ -239,6 +239,8 @@ namespace TReX
 			:base(iTimeLine)
 		{
 			m_sessionFile = null;
+			// A missing file or session node reads nothing, so the session keeps an empty list.
+			m_recordingList = new SessionItemList(m_iTimeLine, this);
 			this.Read(sessionFile, b_readMarkers);
 
 			m_b_changed = false;
@@ -418,7 +420,7 @@ namespace TReX
 		/// <returns>false if no session file is set</returns>
 		public bool Save()
 		{
-	
+			XmlTextWriter tw = null;
 			try
 			{
 				if (m_sessionFile == null) { return false; }
@@ -432,7 +434,7 @@ namespace TReX
 				}
 	
 				// create and setup xml text writer
-				XmlTextWriter tw = new XmlTextWriter(m_sessionFile,System.Text.Encoding.Unicode);
+				tw = new XmlTextWriter(m_sessionFile,System.Text.Encoding.Unicode);
 				tw.Formatting = Formatting.Indented;
 				tw.WriteStartDocument();
 				// The stylesheet instruction is written raw right after the declaration, so that
@@ -557,6 +559,11 @@ namespace TReX
 			{
 				throw e;
 			}
+			finally
+			{
+				// After an exception the writer is still open; closing releases the file.
+				if (tw != null) tw.Close();
+			}
 			return(true);
 		}
 
@@ -570,6 +577,7 @@ namespace TReX
 		/// </summary>
 		public bool SaveSAMI()
 		{
+			XmlTextWriter tw = null;
 			try
 			{
 				// SAMI files are written next to the session file
@@ -591,7 +599,7 @@ namespace TReX
 										+ "\\"
 										+ System.IO.Path.GetFileNameWithoutExtension(media.FileName)
 										+ ".smi";
-									XmlTextWriter tw = new XmlTextWriter(xmlSAMIFile,System.Text.Encoding.ASCII);
+									tw = new XmlTextWriter(xmlSAMIFile,System.Text.Encoding.ASCII);
 									tw.Formatting = Formatting.Indented;
 									tw.WriteStartElement("SAMI");
 										tw.WriteStartElement("head");
@@ -620,6 +628,11 @@ namespace TReX
 			catch(Exception e)
 			{
 				throw e;
+			}
+			finally
+			{
+				// After an exception the last writer is still open; closing releases the file.
+				if (tw != null) tw.Close();
 			}
 			return(true);
 		}

@@ -570,10 +570,10 @@ namespace TReX
                                 tw.WriteAttributeString(XPATH_DEFAULT, false.ToString());
                             }
 
-                            // FirstValue is dereferenced here without a null test, so a checkbox
-                            // with a default but no first value reaches this point with a null.
-                            if(FirstValue.ToString().ToLower().Equals("true") ||
-                                FirstValue.ToString().ToLower().Equals("false"))
+                            // A null first value falls back like any other value that is not
+                            // "true" or "false".
+                            if(FirstValue != null && (FirstValue.ToString().ToLower().Equals("true") ||
+                                FirstValue.ToString().ToLower().Equals("false")))
                             {
                                 tw.WriteAttributeString(XPATH_FIRST, FirstValue.ToString());
                             }

@@ -169,8 +169,9 @@ namespace TReX
                 tw.WriteAttributeString("name", Text);
                 foreach (TreeNode node in Nodes)
                 {
-                    // Only MarkerTreeNode children are written, so nested marker lists added by
-                    // New are not part of the saved XML.
+                    // Nested marker lists added by New are written as markerlist elements of
+                    // their own; of the other children only MarkerTreeNode ones are written.
+                    if (node is MarkerTreeNodeList) ((MarkerTreeNodeList)node).Save(tw);
                     if (!(node is MarkerTreeNode)) continue;
                     ((MarkerTreeNode)node).Save(tw);
                 }
@@ -364,16 +365,15 @@ namespace TReX
                 openFileDialog.FilterIndex = filterIndex;
                 openFileDialog.DefaultExt = defaultExt;
                 openFileDialog.RestoreDirectory = b_restoreDirectory;
-                // The dialog result is not checked, so cancelling returns the file name set before
-                // the dialog opened.
-                openFileDialog.ShowDialog(m_parentControl);
-                return (openFileDialog.FileName);
+                // As with the save dialog, only OK returns the chosen file name.
+                if (DialogResult.OK == openFileDialog.ShowDialog(m_parentControl))
+                    return (openFileDialog.FileName);
             }
             catch (Exception e)
             {
                 m_trex.ExceptionError(e);
             }
-            // Null is returned only when an exception was reported.
+            // Null is returned when the dialog was cancelled or an exception was reported.
             return (null);
         }
         // File save dialog

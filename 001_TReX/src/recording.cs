@@ -119,7 +119,7 @@ namespace TReX
                 markerList.SortByTimeOffset();
                 curRecording = null;
 
-                foreach (Marker m in MarkerList)
+                foreach (Marker m in markerList)
                 {
                     if (m.Show)
                     {

@@ -22,13 +22,12 @@ namespace trex.src {
         private XmlDocument _xmlDoc = null;
 
         /// <summary>
-        /// Returns a shared instance. A different application name replaces the instance only when
-        /// it is still null at the outer check; otherwise the existing instance is returned
-        /// unchanged.
+        /// Returns a shared instance. A different application name replaces the instance, so the
+        /// helper returned always reads and writes that application's file.
         /// </summary>
         public static SettingsHelper GetInstance(string applicationName)
         {
-            if (instance == null)
+            if (instance == null || instance._applicationName != applicationName)
             {
                 lock (syncRoot)
                 {
@@ -48,7 +47,8 @@ namespace trex.src {
         /// "2024-3-9_7-5-3".
         /// </summary>
         public static string GetDateTimeForFileName() {
-            return DateTime.Now.Year + "-" + DateTime.Now.Month + "-" + DateTime.Now.Day + "_" + DateTime.Now.Hour + "-" + DateTime.Now.Minute + "-" + DateTime.Now.Second;
+            DateTime now = DateTime.Now;
+            return now.Year + "-" + now.Month + "-" + now.Day + "_" + now.Hour + "-" + now.Minute + "-" + now.Second;
         }
 
         public string MyConfigFile {
@@ -71,13 +71,11 @@ namespace trex.src {
                 _xmlDoc = new XmlDocument();
                 // A null resolver keeps loading from fetching external DTDs or entities.
                 _xmlDoc.XmlResolver = null;
-                // Load sits outside the try, so a file that is not well-formed XML propagates an
-                // exception instead of being skipped with a warning.
-                _xmlDoc.Load(file.FullName);
                 try
                 {
-                    // A missing Application node throws NullReferenceException here and is
-                    // reported as an invalid file.
+                    // A file that is not well-formed XML, or has no Application node, is reported
+                    // as an invalid file and skipped.
+                    _xmlDoc.Load(file.FullName);
                     if (_xmlDoc.SelectSingleNode(_applicationName + "Config/Application").InnerText == _applicationName)
                     {
                         logger.Info("Using config file " + file.FullName);

@@ -482,9 +482,9 @@ namespace TReX
                 if (!InitializeFlexGUI(CONFIGFILE_CONFIG, ctlFlexGUIParent))
                 {
                     ApplicationError("Error while initializing FlexGUI.", "Error during initialization.");
+                    // Without FlexGUI there are no settings to go on with.
+                    return false;
                 }
-                // This returns true even when FlexGUI failed to initialize. Only an exception
-                // gives false.
                 return true;
             }
             catch (Exception exc)
@@ -512,8 +512,8 @@ namespace TReX
         /// <returns></returns>
         public DialogResult Message(string caption, string message, string info, MESSAGE_TYPE messageType, BUTTON_TYPE buttonType, string preset, out string input, int width, int height, bool uppercaseInput, List<char> allowedChars)
         {
-            // Input stays null when the dialog throws. The catch then returns OK, so callers
-            // cannot tell a failure from a confirmation.
+            // Input stays null when the dialog throws. The catch then returns Cancel, so a failure
+            // is never taken for a confirmation.
             input = null;
             try
             {
@@ -533,7 +533,7 @@ namespace TReX
             catch
             {
             }
-            return DialogResult.OK;
+            return DialogResult.Cancel;
         }
 
         /// <summary>
@@ -748,10 +748,6 @@ namespace TReX
                         // confirm.
                         InitializeVariables();
 
-                        // This is read before the config sections are applied, so it holds the
-                        // registered default (0) rather than the configured value.
-                        m_markerSubstractTime = m_flexGUI.GetVariableIntValue(VARIABLE_MARKER_SUBSTRACT_TIME);
-
                         // read the config file in the flexGUI
                         XPathNodeIterator globalIter = flexGUIIter.Current.Select(XPATH_GLOBAL);
                         if (globalIter.MoveNext())
@@ -763,6 +759,9 @@ namespace TReX
                         {
                             m_flexGUI.ReadGuiSection(trexIter, m_ctlFlexGUIParent);
                         }
+
+                        // Read once the config sections are applied, so it holds the configured value.
+                        m_markerSubstractTime = m_flexGUI.GetVariableIntValue(VARIABLE_MARKER_SUBSTRACT_TIME);
 
                         // register the plugin for the flexgui events within the TReX class.
                         m_flexPlugInTReX = new FlexPlugInTReX(m_iFlexPlugin, null, this, m_flexGUI);
@@ -799,7 +798,8 @@ namespace TReX
                 ExceptionError(exc);
                 return false;
             }
-            return true;
+            // A trex node without a flexgui child leaves FlexGUI uncreated.
+            return m_flexGUI != null;
         }
 
         /// <summary>
@@ -1297,6 +1297,8 @@ namespace TReX
 
                 if (m_flexGUI != null)
                 {
+                    // The pens of the previous update are released; the timeline keeps brushes of its own.
+                    foreach (Pen pen in new Pen[] { m_penDefault, m_penTReX, m_penUser, m_penWeb, m_penTCCP }) if (pen != null) pen.Dispose();
                     // Colour variables are stored as eight-digit AARRGGBB hex strings. Parsing
                     // them as Int32 makes values with an alpha of 80 or more negative, which
                     // FromArgb accepts as the same bits. For example, "FF0000FF" is opaque blue.
@@ -2320,8 +2322,8 @@ namespace TReX
             {
                 FrmExport frmExport = new FrmExport(this, session);
                 frmExport.ShowDialog();
-                // An error takes precedence. Only a successful export notifies, and the file copy
-                // event is raised even for an FTP export.
+                // An error takes precedence. Only a successful export notifies, with the event of
+                // its export type.
                 if (frmExport.Error != null)
                 {
                     ApplicationError("Error during data files export", frmExport.Error);
@@ -2331,7 +2333,7 @@ namespace TReX
                     logger.Info("Session exported.");
                     string exportInfo = "Finished data export !";
                     Notify("Finished data export", frmExport.Progress, 800, 600);
-                    m_flexPlugInTReX.NotifyEvent(EVENT_SESSIONEXPORTFILECOPY, exportInfo, null);
+                    m_flexPlugInTReX.NotifyEvent(frmExport.FtpUpload ? EVENT_SESSIONEXPORTFTP : EVENT_SESSIONEXPORTFILECOPY, exportInfo, null);
                 }
             }
             catch (System.Exception exc)

@@ -40,10 +40,13 @@ namespace trex.wizard
       {
         string text = lstProgress.Items[index].ToString();
         Graphics g = e.Graphics;
-        g.DrawString(text, e.Font, selected ?
-          new SolidBrush(Color.White) : new SolidBrush(m_foreground),
+        using (Brush brush = selected ?
+          new SolidBrush(Color.White) : new SolidBrush(m_foreground))
+        {
+          g.DrawString(text, e.Font, brush,
           lstProgress.GetItemRectangle(index).Location.X + 20,
           lstProgress.GetItemRectangle(index).Location.Y + 5);
+        }
       }
 
       e.DrawFocusRectangle();
@@ -68,7 +71,8 @@ namespace trex.wizard
 
     public void AddProgressItem(List<String> item)
     {
-      lstProgress.Items.Add(item);
+      // Each string of the list becomes an item of its own.
+      lstProgress.Items.AddRange(item.ToArray());
     }
 
     /// <summary>
