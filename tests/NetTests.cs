@@ -124,6 +124,10 @@ namespace TReX.Tests
 					Assert.Null(zipped.Error);
 					Assert.Equal(File.ReadAllBytes(zip), File.ReadAllBytes(Path.Combine(root, "zip", "2024-03-07_9h5m3s.zip")));
 					Assert.Equal(new[] { "2024-03-07_9h5m3s.zip" }, Directory.GetFiles(Path.Combine(root, "zip")).Select(Path.GetFileName));
+					// The recorder's background upload leaves out an archive that the archiver can't make whole (a file is gone)
+					new SilentFTPUpload(Guid.NewGuid(), trex, m_recorder.Form, new ArrayList(), null, new Dictionary<string, List<string>> { { Path.Combine(dir, "silent.zip"), new List<string> { wav, Path.Combine(dir, "gone.txs") } } },
+						"silent", "127.0.0.1", port.ToString(), "MKD", "CWD", "trex", "secret", 0, true).ThreadExport(null);
+					Assert.False(Directory.Exists(Path.Combine(root, "silent")));
 
 					FrmExport refused = new FrmExport(trex, null);
 					new FTPUpload(refused, new ArrayList { wav }, marker, new Dictionary<string, List<string>>(), "127.0.0.1", port.ToString(),

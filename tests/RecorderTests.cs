@@ -112,6 +112,26 @@ namespace TReX.Tests
             StopRecording();
             // One new session only, the one that goes on recording
             Assert.Equal(sessions + 1, Directory.GetFiles(data, "*.txs", SearchOption.AllDirectories).Length);
+
+            // Central settings changed to give both channels one file: the split is given up and undone
+            StartRecording();
+            Thread.Sleep(2000);
+            r.SetVariable("useCentralSettings", "true");
+            r.Do(() => { r.Trex.m_centralSettings.ExportEnabled.Value = "yes"; r.Trex.m_centralSettings.ChannelFileTemplate.Value = "/%[date]/same"; });
+            try
+            {
+                r.Do(() => iTReX.RemoteRequest("record", "split"));
+                Assert.Contains("same file", r.LastBox());
+                Assert.False(r.Get<bool>("IsOverlapping"));
+                Assert.False(r.Get<bool>("ExportingInBackground"));
+                Assert.True(r.Get<double>("m_referenceMS") >= 1000);
+            }
+            finally
+            {
+                r.SetVariable("useCentralSettings", "false");
+                r.Run("ReadCentralSettings", "trex_centralsettings.xml");
+                r.Run("StoreCentralSettingsInFlexGUI");
+            }
         }
 
         [Fact]
@@ -367,6 +387,14 @@ namespace TReX.Tests
                 Assert.NotEqual("unknown", r.Call(() => status.Text.Substring("Last successful export: ".Length)));
                 // The shipped directory template %[date] is expanded to the recording's date
                 Assert.True(Directory.Exists(export + "\\" + DateTime.Now.ToString("yyyy-MM-dd")));
+
+                // With archiving on, an archive that the archiver can't make whole (a file is gone) fails the export
+                string wav = Path.Combine(export, "a.wav");
+                File.WriteAllText(wav, "audio");
+                r.Do(() => r.Trex.m_centralSettings.ExportSource.Value = "zip");
+                r.Run("StoreCentralSettingsInFlexGUI");
+                r.Do(() => r.Form.SilentExportSession(Guid.NewGuid(), new ArrayList(), null, new Dictionary<string, List<string>> { { Path.Combine(export, "a.zip"), new List<string> { wav, Path.Combine(export, "gone.txs") } } }));
+                Assert.True(r.WaitFor(() => status.Text.StartsWith("Error occurred during last export") && !r.Get<bool>("ExportingInBackground"), 30), r.Call(() => status.Text));
             }
             finally
             {

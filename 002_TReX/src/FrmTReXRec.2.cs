@@ -967,7 +967,18 @@ namespace TReX
                     tempMarkerFile = tFileInfo.DirectoryName + @"\" + tempSessionFile + iTxt + tFileInfo.Extension;
                 }
                 dummySession.SessionFile = tempMarkerFile;
-                dummySession.PopulateTreeView(this.trvSessionInfo, true, true, true);
+                // A new session can be created off the UI thread, so the tree view is filled
+                // through Invoke.
+                if (this.InvokeRequired)
+                {
+                    this.Invoke((EventHandler)(delegate {
+                        dummySession.PopulateTreeView(this.trvSessionInfo, true, true, true);
+                    }));
+                }
+                else
+                {
+                    dummySession.PopulateTreeView(this.trvSessionInfo, true, true, true);
+                }
             }
             catch (Exception e)
             {

@@ -51,6 +51,7 @@ namespace TReX
                 if (m_trex.Initialize(pnlAudio) == false)
                 {
                     Close();
+                    return;
                 }
 
                 // SET LICENSING FROM THE APPLICATION, IF NECESSARY
@@ -1184,6 +1185,10 @@ namespace TReX
         #region RANDOM MARKER TEST
         private void startMarkerTestToolStripMenuItem_Click(object sender, EventArgs e)
         {
+            if (m_randomRecordingTimer != null)
+            {
+                m_randomRecordingTimer.Dispose();
+            }
             m_randomRecordingTimer = new System.Windows.Forms.Timer();
             m_randomRecordingTimer.Enabled = false;
             m_randomRecordingTimer.Interval = 2000;
@@ -1217,7 +1222,7 @@ namespace TReX
                 if (m_recordingState == RECORDING_STATE.RECORDING_STARTING)
                 {
                     Random rand = new Random();
-                    if (rand.Next(1, 3) >= 3)
+                    if (rand.Next(1, 4) >= 3)
                     {
                         StoreCentralSettingsInFlexGUI();
                         SplitRecordingSessionWithOverlap(m_overlapWhenSplitting);

@@ -385,9 +385,16 @@ namespace TReX
                         logger.Trace("Executing archiver: " + processInfo.FileName + ", arguments: " + processInfo.Arguments);
 
                         // The thread blocks until the archiver exits. An archive is counted for
-                        // export once the process has ended.
-                        Process proc = Process.Start(processInfo);
-                        proc.WaitForExit();
+                        // export only when the archiver exits with 0; any other exit code ends the
+                        // export through the catch below.
+                        using (Process proc = Process.Start(processInfo))
+                        {
+                            proc.WaitForExit();
+                            if (proc.ExitCode != 0)
+                            {
+                                throw new Exception("Archiver exited with code " + proc.ExitCode);
+                            }
+                        }
 
                         logger.Info("Successfully created ZIP archive " + kvp.Key);
                         fileNameToBeExported.Add(kvp.Key);
@@ -638,8 +645,14 @@ namespace TReX
                     try
                     {
                         logger.Trace("Executing archiver: " + processInfo.FileName + ", arguments: " + processInfo.Arguments);
-                        Process proc = Process.Start(processInfo);
-                        proc.WaitForExit();
+                        using (Process proc = Process.Start(processInfo))
+                        {
+                            proc.WaitForExit();
+                            if (proc.ExitCode != 0)
+                            {
+                                throw new Exception("Archiver exited with code " + proc.ExitCode);
+                            }
+                        }
 
                         logger.Info("Successfully created ZIP archive " + kvp.Key);
                         fileNameToBeExported.Add(kvp.Key);

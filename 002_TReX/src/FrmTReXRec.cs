@@ -650,9 +650,9 @@ namespace TReX
 					m_trex.m_audioMatrix = null;
 				}
 
-				// The controls are disposed while Controls is being enumerated and are only
-				// removed afterwards by Clear.
-				foreach (Control ctrl in pnlChannels.Controls)
+				// Dispose removes each control from Controls, so a copy is enumerated; Clear then
+				// empties the panel.
+				foreach (Control ctrl in new ArrayList(pnlChannels.Controls))
 				{
 					ctrl.Dispose();
 				}

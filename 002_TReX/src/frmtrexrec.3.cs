@@ -114,9 +114,17 @@ namespace TReX
                 
                 this.m_referenceMS = 0;
                 // Builds the new recording and session; if it fails the split is abandoned before
-                // any output has been redirected.
+                // any output has been redirected, and the overlap flag, reference time, export
+                // status and export lock set above are undone.
                 if (!Prepare4Recording(false))
                 {
+                    IsOverlapping = false;
+                    this.m_referenceMS = this.m_referenceMSBeforeSplit;
+                    if (centralExporting)
+                    {
+                        UpdateExportStatus(id, false, false, 0, 0, DateTime.Now);
+                    }
+                    ReleaseExportLockIfAllowed();
                     return false;
                 }
 
