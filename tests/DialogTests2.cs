@@ -29,15 +29,15 @@ namespace TReX.Tests
         }
 
         /// <summary>
-        /// Answers the next modal dialog of type T once it is shown.
+        /// Answers the next modal dialog of type T (and, if given, of the kind asked for) once it is shown.
         /// </summary>
-        static Timer Answer<T>(Action<T> answer) where T : Form
+        static Timer Answer<T>(Action<T> answer, Func<T, bool> which = null) where T : Form
         {
             Timer timer = new Timer();
             timer.Interval = 50;
             timer.Tick += delegate
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.Modal);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && f.Modal && (which == null || which(f)));
                 if (form != null)
                 {
                     timer.Stop();
@@ -133,7 +133,8 @@ namespace TReX.Tests
         public void FileOpenDialog_CancelGivesNoFileName()
         {
             FlexPlugInTReX plugIn = new FlexPlugInTReX(null, null, NewTReX(), null);
-            using (Answer<Form>(d => d.DialogResult = DialogResult.Cancel))
+            // The file dialog is the only open form of the Windows Forms library itself.
+            using (Answer<Form>(d => d.DialogResult = DialogResult.Cancel, f => f.GetType().Namespace == typeof(Form).Namespace))
             {
                 Assert.Null(plugIn.DlgFileOpen("preset.txs", "Open", System.IO.Path.GetTempPath(), "*.txs|*.txs", 1, "txs", false));
             }
