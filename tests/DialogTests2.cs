@@ -136,7 +136,7 @@ namespace TReX.Tests
             // The file dialog is the only open form of the Windows Forms library itself.
             using (Answer<Form>(d => d.DialogResult = DialogResult.Cancel, f => f.GetType().Namespace == typeof(Form).Namespace))
             {
-                Assert.Null(plugIn.DlgFileOpen("preset.txs", "Open", System.IO.Path.GetTempPath(), "*.txs|*.txs", 1, "txs", false));
+                Assert.Null(plugIn.DlgFileOpen("preset.txs", "Open", AppDomain.CurrentDomain.BaseDirectory, "*.txs|*.txs", 1, "txs", false));
             }
         }
 
