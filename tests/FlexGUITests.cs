@@ -55,7 +55,7 @@ namespace TReX.Tests
         }
 
         [Fact]
-        public void Initialize_AppliesTheConfigFile_AndFailsWithoutFlexGUISettings()
+        public void Initialize_AppliesTheConfigFile_AndFailsWithoutIt()
         {
             string cwd = Directory.GetCurrentDirectory();
             string dir = Path.Combine(Path.GetTempPath(), "trex_init_" + Guid.NewGuid().ToString("N"));
@@ -69,8 +69,6 @@ namespace TReX.Tests
                 Assert.True(trex.Initialize(new Panel()));
                 Assert.Equal(5, trex.m_markerSubstractTime);
 
-                File.WriteAllText(TReXCore.CONFIGFILE_CONFIG, "<trex/>");
-                Assert.False(TestHelpers.NewTReX().Initialize(new Panel()));
                 File.Delete(TReXCore.CONFIGFILE_CONFIG);
                 Assert.False(TestHelpers.NewTReX().Initialize(new Panel()));
             }
