@@ -5,20 +5,18 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml.XPath;
 using Xunit;
-using FlexShell = global::FlexGUI.FlexGUI;
-using TReXCore = global::TReX.TReX;
 
 namespace TReX.Tests
 {
     public class FlexGUITests
     {
         /// <summary>Builds the shell from a configuration file the way TReX.InitializeFlexGUI does.</summary>
-        internal static FlexShell Load(string configFile)
+        internal static global::FlexGUI.FlexGUI Load(string configFile)
         {
             XPathDocument doc = new XPathDocument(configFile);
             XPathNodeIterator flexgui = doc.CreateNavigator().Select("trex/flexgui");
             Assert.True(flexgui.MoveNext());
-            FlexShell gui = new FlexShell(flexgui, null);
+            global::FlexGUI.FlexGUI gui = new global::FlexGUI.FlexGUI(flexgui, null);
             XPathNodeIterator global = flexgui.Current.Select("global");
             if (global.MoveNext())
             {
@@ -63,13 +61,13 @@ namespace TReX.Tests
             try
             {
                 Directory.SetCurrentDirectory(dir);
-                File.WriteAllText(TReXCore.CONFIGFILE_CONFIG, "<trex><flexgui><global><variable name=\"markerSubstractTime\">5</variable>"
+                File.WriteAllText(TReX.CONFIGFILE_CONFIG, "<trex><flexgui><global><variable name=\"markerSubstractTime\">5</variable>"
                     + "<variable name=\"dataDirectoryTemplate\">./data</variable></global></flexgui></trex>");
-                TReXCore trex = TestHelpers.NewTReX();
+                TReX trex = TestHelpers.NewTReX();
                 Assert.True(trex.Initialize(new Panel()));
                 Assert.Equal(5, trex.m_markerSubstractTime);
 
-                File.Delete(TReXCore.CONFIGFILE_CONFIG);
+                File.Delete(TReX.CONFIGFILE_CONFIG);
                 Assert.False(TestHelpers.NewTReX().Initialize(new Panel()));
             }
             finally
@@ -116,9 +114,9 @@ namespace TReX.Tests
         [Fact]
         public void Config_Cancel_ChangesNothing_OK_AppliesAndSaves()
         {
-            string configFile = Path.GetFullPath(TReXCore.CONFIGFILE_CONFIG);
+            string configFile = Path.GetFullPath(TReX.CONFIGFILE_CONFIG);
             string original = File.ReadAllText(configFile);
-            TReXCore trex = r.Trex;
+            TReX trex = r.Trex;
             int boxes = r.BoxCount;
             try
             {

@@ -12,7 +12,7 @@ using Xunit;
 namespace TReX.Tests
 {
     /// <summary>
-    /// Issue 8: the recorder window's own methods, driven through one started FrmTReXRec.
+    /// The recorder window's own methods, driven through one started FrmTReXRec.
     /// </summary>
     [Collection("Recorder")]
     public class RecorderTests : IDisposable

@@ -4,11 +4,11 @@ using Xunit;
 
 namespace TReX.Tests
 {
-    public class AudioMatrixTests
+    public class SessionDefaultsTests
     {
         private static string TempFile(string extension)
         {
-            return Path.Combine(Path.GetTempPath(), "audiomatrix_" + Guid.NewGuid().ToString("N") + extension);
+            return Path.Combine(Path.GetTempPath(), "trex_session_" + Guid.NewGuid().ToString("N") + extension);
         }
 
         [Fact]

@@ -11,10 +11,12 @@ using static TReX.Tests.TestHelpers;
 namespace TReX.Tests
 {
     /// <summary>
-    /// FrmData, FrmMarker, FrmMarkerFilter and FrmRecordStatus. Modal dialogs opened by the
-    /// program's own code are answered by a timer that finds the open dialog and clicks it.
+    /// The session definition editor (FrmSessionDefinition, FrmData), the file-open dialog, the
+    /// wizard page, the Substract timestamp seconds input box, FrmMarker and FrmMarkerFilter; below,
+    /// FrmRecordStatus. Modal dialogs opened by the program's own code are answered by a timer
+    /// that finds the open dialog and clicks it.
     /// </summary>
-    public class DialogTests2
+    public class MarkerAndDefinitionDialogTests
     {
         const BindingFlags ANY = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
