@@ -40,7 +40,7 @@ namespace TReX
                 // INTIALIZE CONFIGURATION SHELL
                 // -----------------------------
                 m_trex = new TReX("Recorder", this, this, this, pnlAudio, btnDummy, mnuMain, lblHeaderChannels, pnlTimeLine);
-                m_trex.m_timeLine.ViewMode = VIEW_MODE.VIEW_MINUTES;
+                m_trex.m_timeLine.ViewMode = VIEW_MODE.HORIZONTAL;
                 m_trex.m_timeLine.DockingMode = DOCKING_MODE.DOCK_BOTTOM;
                 m_trex.m_timeLine.UserMode = USER_MODE.MODE_NONE;
                 m_trex.m_timeLine.UseMarkerOffset = true;

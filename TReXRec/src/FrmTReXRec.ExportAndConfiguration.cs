@@ -917,8 +917,8 @@ namespace TReX
 
         private void ShowTimeLineParameters()
         {
-            // The zoom buttons are only shown in full-time view.
-            if (m_trex.m_timeLine.ViewMode == VIEW_MODE.VM_FULLTIME)
+            // The zoom buttons are only shown in the horizontal view.
+            if (m_trex.m_timeLine.ViewMode == VIEW_MODE.HORIZONTAL)
             {
                 logger.Trace("Show timeline parameters");
                 btnTimeLineZoomIn.Visible = true;

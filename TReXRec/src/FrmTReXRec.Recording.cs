@@ -99,12 +99,12 @@ namespace TReX
                         }
                         else
                         {
-                            initialStates.Add(0);
+                            initialStates.Add(Media.OutputRange.NORMAL);
                         }
                     }
                     else
                     {
-                        initialStates.Add(0);
+                        initialStates.Add(Media.OutputRange.NORMAL);
                     }
                 }
 
@@ -162,7 +162,7 @@ namespace TReX
 
                             // Open new media alternate output with new filename! 
                             // and register the alternate output as new active output  for the old recording
-                            if (initialStates[i-1] == 0)
+                            if (initialStates[i-1] == Media.OutputRange.NORMAL)
                             {
                                 this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + alternateOutputID + @" name=newfilename value=""" + currentMedia.FileName + @"""/]");
                                 currentMedia.OutputIdRange = Media.OutputRange.SUFFIXED;

@@ -94,9 +94,9 @@ namespace TReX
                     {
                         overlap.media = (Media)overlap.track.MediaList[0];
                         // Only the first media item of the track decides which output range is
-                        // addressed. Any range other than range1 goes to the alternate output
+                        // addressed. Any range other than NORMAL goes to the alternate output
                         // numbers.
-                        if (overlap.media.OutputIdRange == Media.OutputRange.range1)
+                        if (overlap.media.OutputIdRange == Media.OutputRange.NORMAL)
                         {
                             // The pause flag is cleared before the file name is set, always in
                             // this order for each output.
@@ -728,7 +728,7 @@ namespace TReX
                         FTP_ERR ret = ftpClient.Open(m_ip, Int32.Parse(m_port));
                         // A connection that is already open counts as success, so a session left
                         // open by an earlier attempt can be reused.
-                        if (ret != FTP_ERR.NONE && ret != FTP_ERR.OPEN_ALRDY)
+                        if (ret != FTP_ERR.FTP_OK && ret != FTP_ERR.FTP_ERR_ALREADY_OPEN)
                         {
                             logger.Warn("Failed to open connection with FTP server " + m_ip + " on port " + m_port);
                             logger.Warn("Export attempt #" + retryIdx + " failed");
@@ -741,7 +741,7 @@ namespace TReX
                             logger.Trace("Attempting to login on FTP server " + m_ip + " on port " + m_port + " with username " + m_user);
                             // A failed login does not throw. It just leaves success false, so the
                             // loop goes on to the next attempt.
-                            if (ftpClient.Login(m_user, m_password) != FTP_ERR.NONE)
+                            if (ftpClient.Login(m_user, m_password) != FTP_ERR.FTP_OK)
                             {
                                 logger.Warn("Failed to login on FTP server " + m_ip + " on port " + m_port + " with username " + m_user);
                                 logger.Warn("Export attempt #" + retryIdx + " failed");

@@ -18,15 +18,13 @@ namespace tuclib.src
 
     /// <summary>
     /// Layout of the timeline: the axis runs across, or down with the last time on top or at the
-    /// bottom. Names that mean one view share its value, as RECORDING_STATE's do.
+    /// bottom.
     /// </summary>
     public enum VIEW_MODE
     {
         HORIZONTAL,
         VERTICAL_LAST_ON_TOP,
-        VERTICAL_LAST_ON_BOTTOM,
-        VIEW_MINUTES = HORIZONTAL,
-        VM_FULLTIME = HORIZONTAL
+        VERTICAL_LAST_ON_BOTTOM
     }
 
     public enum DOCKING_MODE

@@ -14,7 +14,6 @@ namespace TReX
             A,
             B,
             NORMAL = A,
-            range1 = A,
             SUFFIXED = B
         }
 
