@@ -172,11 +172,11 @@ namespace trex.src {
 
                 if (ShowValue) {
                     // Show value
-                    var r2 = new RectangleF(Width - sizeF.Width + 2, Height - sizeF.Height, sizeF.Width - 4, sizeF.Height);
+                    var valueRect = new RectangleF(Width - sizeF.Width + 2, Height - sizeF.Height, sizeF.Width - 4, sizeF.Height);
                     if (m_backPen != null) {
-                        e.Graphics.FillRectangle(m_backPen.Brush, r2);
+                        e.Graphics.FillRectangle(m_backPen.Brush, valueRect);
                     }
-                    e.Graphics.DrawString(Value.ToString(), m_font, m_forePen.Brush, r2, StringFormat.GenericDefault);
+                    e.Graphics.DrawString(Value.ToString(), m_font, m_forePen.Brush, valueRect, StringFormat.GenericDefault);
                 }
             } catch (Exception) { }
         }

@@ -35,7 +35,7 @@ namespace TReX
 			ftpclient.FtpClient ftpClient = null;
 
 			// Filelist für den Upload
-			ArrayList cfnames = new ArrayList();
+			ArrayList zipFileNames = new ArrayList();
 			
 			// Archive benutzen ?!
 			if(m_archive)
@@ -75,7 +75,7 @@ namespace TReX
 						m_frmExport.AddProgress("Successfully created ZIP archive " + entry.Key);
 						// Only archives that 7za made without an error are uploaded; a failed
 						// archive is reported and then left out.
-						cfnames.Add(entry.Key);
+						zipFileNames.Add(entry.Key);
 					}
 					catch
 					{
@@ -115,7 +115,7 @@ namespace TReX
 						if(m_archive)
 						{
 							// Upload anhand der Filelist
-							UploadFilesToFtpServer(ftpClient, m_directorytemplate, cfnames);
+							UploadFilesToFtpServer(ftpClient, m_directorytemplate, zipFileNames);
 						}
 						else
 						{

@@ -28,7 +28,7 @@ namespace TReX
 			// Rebuilt from scratch for each archive, so every 7za call gets only its own archive
 			// name and file list.
 			string filelistNames = "";
-			ArrayList zipFileName = new ArrayList();
+			ArrayList zipFileNames = new ArrayList();
 			
 			// notwendige ZIPs erstellen
 			if(m_archive)
@@ -71,7 +71,7 @@ namespace TReX
 						m_frmExport.AddProgress("Successfully created ZIP archive " + entry.Key);
 						// Only archives that got this far are copied later; if none did, the
 						// export copies nothing and still reports its end.
-						zipFileName.Add(entry.Key);
+						zipFileNames.Add(entry.Key);
 					}
 					catch
 					{
@@ -90,7 +90,7 @@ namespace TReX
 				// In archive mode only the ZIPs are copied. The marker file goes along only if the
 				// caller put it into one of the archives.
 				if(m_archive)
-					CopyFilesToSMBShare(m_directorytemplate, zipFileName);
+					CopyFilesToSMBShare(m_directorytemplate, zipFileNames);
 				else
 				{
 					// Markerdatei mituploaden ...
@@ -175,7 +175,7 @@ namespace TReX
 			ArrayList list = new ArrayList();
 			list.Add(filename);
 			CopyFilesToSMBShare(directorytemplate, list);
-		}//CopyMarkerFileToSMBShare
+		}//CopyFileToSMBShare
 		
 	}//class
 }//namespace

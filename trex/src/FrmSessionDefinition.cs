@@ -145,7 +145,7 @@ namespace TReX
                     row = dag.Rows[i];
                     // Each save gives every field a new Guid, so field Ids do not carry over from
                     // one save to the next.
-                    SessionFieldDefinition sessionFieldDefinition2 = new SessionFieldDefinition(Guid.NewGuid().ToString(), //Id
+                    SessionFieldDefinition sessionFieldDefinition = new SessionFieldDefinition(Guid.NewGuid().ToString(), //Id
                         NoNullString(row.Cells[0].Value), //Name 
                         NoNullString(row.Cells[1].Value), //Caption 
                         NoNullInt(row.Cells[7].Value), //width
@@ -159,23 +159,23 @@ namespace TReX
                         "", null);
                     // Check boxes and radio buttons take their first data entry as both default
                     // and first value; a null or empty list leaves both unset.
-                    if (sessionFieldDefinition2.Type == FIELD_TYPE.CHECKBOX)
+                    if (sessionFieldDefinition.Type == FIELD_TYPE.CHECKBOX)
                     {
-                        if(sessionFieldDefinition2.DataList != null && sessionFieldDefinition2.DataList.Count > 0)
+                        if(sessionFieldDefinition.DataList != null && sessionFieldDefinition.DataList.Count > 0)
                         {
-                            sessionFieldDefinition2.DefaultValue = sessionFieldDefinition2.DataList[0];
-                            sessionFieldDefinition2.FirstValue = sessionFieldDefinition2.DataList[0];
+                            sessionFieldDefinition.DefaultValue = sessionFieldDefinition.DataList[0];
+                            sessionFieldDefinition.FirstValue = sessionFieldDefinition.DataList[0];
                         }
                     }
-                    if (sessionFieldDefinition2.Type == FIELD_TYPE.RADIOBUTTON)
+                    if (sessionFieldDefinition.Type == FIELD_TYPE.RADIOBUTTON)
                     {
-                        if(sessionFieldDefinition2.DataList != null && sessionFieldDefinition2.DataList.Count > 0)
+                        if(sessionFieldDefinition.DataList != null && sessionFieldDefinition.DataList.Count > 0)
                         {
-                            sessionFieldDefinition2.DefaultValue = sessionFieldDefinition2.DataList[0];
-                            sessionFieldDefinition2.FirstValue = sessionFieldDefinition2.DataList[0];
+                            sessionFieldDefinition.DefaultValue = sessionFieldDefinition.DataList[0];
+                            sessionFieldDefinition.FirstValue = sessionFieldDefinition.DataList[0];
                         }
                     }
-                    sessionFieldDefinitionList.Add(sessionFieldDefinition2);
+                    sessionFieldDefinitionList.Add(sessionFieldDefinition);
                 }                
             } 
         }
@@ -239,9 +239,9 @@ namespace TReX
 
 
         /// <summary>
-        /// Delete slected user defined field
+        /// Delete selected user defined field
         /// </summary>
-        private void DeleteSlectedUserField()
+        private void DeleteSelectedUserField()
         {
             try
             {
@@ -277,7 +277,7 @@ namespace TReX
         /// <param name="e">Event arguments.</param>
         private void btnRemoveUserfield_Click(object sender, EventArgs e)
         {
-            DeleteSlectedUserField();
+            DeleteSelectedUserField();
         }
 
         /// <summary>

@@ -226,7 +226,7 @@ namespace TReX
 
 			Recording rec = (Recording)m_recordingList.Add(new Recording (iTimeLine));
 			Track t = (Track)(rec.TrackList.Add(new Track(iTimeLine, "Track 1")));
-			Media m = (Media)(t.MediaList.Add(new Media(iTimeLine, mediaFile)));
+			t.MediaList.Add(new Media(iTimeLine, mediaFile));
 
 		}
 
@@ -476,8 +476,7 @@ namespace TReX
 									{
 										TimeSpan ts = rec.StopDateTime - rec.StartDateTime;
 										ts = ts - TimeSpan.FromSeconds(rec.PauseSubtractSeconds);
-										String s1 = TimeLine.FormatSpanString(ts);
-										tw.WriteElementString("recordingtime", s1);
+										tw.WriteElementString("recordingtime", TimeLine.FormatSpanString(ts));
 									}
 									catch 
 									{
@@ -606,12 +605,12 @@ namespace TReX
 											tw.WriteElementString("title","TReX SAMI");
 										tw.WriteEndElement();
 										tw.WriteStartElement("body");
-											foreach (Marker mo in rec.MarkerList)
+											foreach (Marker marker in rec.MarkerList)
 											{
 												tw.WriteStartElement("sync");
-													tw.WriteAttributeString("start", mo.TimeOffset.TotalMilliseconds.ToString());
+													tw.WriteAttributeString("start", marker.TimeOffset.TotalMilliseconds.ToString());
 													tw.WriteStartElement("p");
-														tw.WriteString(mo.Name);
+														tw.WriteString(marker.Name);
 													tw.WriteEndElement();
 												tw.WriteEndElement();
 											}
@@ -679,12 +678,12 @@ namespace TReX
 			// if we are not on the right thread then forward our parameters
 			if(treeView.InvokeRequired)
 			{
-				EventHandler EH = delegate(object o, EventArgs a)
+				EventHandler handler = delegate(object o, EventArgs a)
 				{
 					this.PopulateTreeView(treeView, b_fields, b_channels, b_markers);
 				};
 
-				treeView.BeginInvoke(EH);
+				treeView.BeginInvoke(handler);
 				return;
 			}
 
@@ -718,9 +717,9 @@ namespace TReX
 				if(b_fields && rec.FieldList != null && rec.FieldList.Count > 0)
 				{
 					treeUserFieldParent = treeParent.Nodes.Add("User fields");
-					foreach (SessionField of in rec.FieldList)
+					foreach (SessionField field in rec.FieldList)
 					{
-						treeUserFieldParent.Nodes.Add(of.Name + " = " + of.Value);
+						treeUserFieldParent.Nodes.Add(field.Name + " = " + field.Value);
 					}
 				}
 
@@ -729,14 +728,14 @@ namespace TReX
 				{
 					treeSessionInfoParent = treeParent.Nodes.Add("Channels");
 
-					foreach (Track tracko in rec.TrackList)
+					foreach (Track track in rec.TrackList)
 					{
 						mediaFiles = " ";
-						foreach (Media media in tracko.MediaList)
+						foreach (Media media in track.MediaList)
 						{
 							mediaFiles = mediaFiles + "[" + media.FileName + "]";
 						}
-						treeSessionInfoParent.Nodes.Add(tracko.Name + mediaFiles);
+						treeSessionInfoParent.Nodes.Add(track.Name + mediaFiles);
 					}
 				}
 
@@ -745,14 +744,14 @@ namespace TReX
 				if(b_markers)
 				{
 					treeMarkerParent = treeParent.Nodes.Add("Markers");
-					foreach(Marker mo in rec.MarkerList)
+					foreach(Marker marker in rec.MarkerList)
 					{
-						tn = treeMarkerParent.Nodes.Add(mo.Name);
-						tn.Nodes.Add("Type   = " + mo.Type);
-						tn.Nodes.Add("ID     = " + mo.ID);
-						tn.Nodes.Add("Date   = " + TimeLine.FormatDateString(mo.DateTime));
-						tn.Nodes.Add("Time   = " + TimeLine.FormatTimeString(mo.DateTime));
-						tn.Nodes.Add("Offset = " + TimeLine.FormatSpanString(mo.TimeOffset));
+						tn = treeMarkerParent.Nodes.Add(marker.Name);
+						tn.Nodes.Add("Type   = " + marker.Type);
+						tn.Nodes.Add("ID     = " + marker.ID);
+						tn.Nodes.Add("Date   = " + TimeLine.FormatDateString(marker.DateTime));
+						tn.Nodes.Add("Time   = " + TimeLine.FormatTimeString(marker.DateTime));
+						tn.Nodes.Add("Offset = " + TimeLine.FormatSpanString(marker.TimeOffset));
 					}
 				}
 

@@ -20,7 +20,7 @@ namespace TReX
         {
             // The node is attached to the passed collection before any property is set, so a
             // failing constructor still leaves it in the tree.
-            nodeList.Add((TreeNode)this);
+            nodeList.Add(this);
             TreeNodeType = treeNodeType;
             Text = text;
             // The image index is taken from the enum value, so the image list order must match
@@ -79,9 +79,9 @@ namespace TReX
             {
                 // The node joins the tree before its children are built, so a later failure leaves
                 // a partly filled node in place.
-                nodeList.Add((TreeNode)this);
+                nodeList.Add(this);
                 Text = markerName;
-                ImageIndex = 1;
+                ImageIndex = (int)MARKER_TREENODE_TYPE.MARKER;
                 // Children are added in the order time, time offset, type, id, info, which is the
                 // order Save writes them; every attribute kind comes before the info elements, so
                 // that order must be kept.
@@ -93,13 +93,9 @@ namespace TReX
                 // for them.
                 if (markerInfo != null && "" != markerInfo)
                 {
-                    char[] chrArray = { '@' };
-                    String[] strArray;
-
                     // The info string is split on '@' into one node per part; "a@@b" gives three
                     // nodes, the middle one empty, and empty parts are still saved.
-                    strArray = markerInfo.Split(chrArray);
-                    foreach (String str in strArray)
+                    foreach (String str in markerInfo.Split('@'))
                     {
                         new MarkerSubTreeNode(m_mnuNode, Nodes, MARKER_TREENODE_TYPE.MARKERINFO, str);
                     }
@@ -146,14 +142,14 @@ namespace TReX
             {
                 // A list node is attached before its text, image and menu are set, as with the
                 // other node kinds.
-                nodeList.Add((TreeNode)this);
+                nodeList.Add(this);
                 Text = text;
-                ImageIndex = 0;
+                ImageIndex = (int)MARKER_TREENODE_TYPE.MARKERLIST;
                 // A time child is not written by Save, which only takes MarkerTreeNode children.
                 if (time != null && "" != time) new MarkerSubTreeNode(m_mnuNode, Nodes, MARKER_TREENODE_TYPE.TIME, time);
                 // Each list node gets the shared context menu, so New, Delete and Rename work from
                 // any list.
-                ContextMenuStrip = (ContextMenuStrip) mnuNode;
+                ContextMenuStrip = mnuNode;
             }
             catch (Exception e)
             {
@@ -295,7 +291,7 @@ namespace TReX
             catch (Exception e)
             {
                 // Errors here go to the host, since m_trex may not be assigned yet.
-                iFlexPlugIn.FlexPlugInError((FlexPlugIn.FlexPlugInBase)this,"Exception error [" + e.ToString() + "]", "Exception error in FlexPlugInTReX");
+                iFlexPlugIn.FlexPlugInError(this,"Exception error [" + e.ToString() + "]", "Exception error in FlexPlugInTReX");
             }
 
         }

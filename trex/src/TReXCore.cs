@@ -743,9 +743,7 @@ namespace TReX
                             return false;
                         }
                         // Variables are registered with their defaults before the global and GUI
-                        // sections are read. Presumably this is so that values from the file
-                        // override them, which the order suggests but the shown code does not
-                        // confirm.
+                        // sections are read.
                         InitializeVariables();
 
                         // read the config file in the flexGUI
@@ -836,7 +834,7 @@ namespace TReX
             try
             {
                 // Get device list
-                string[] restartChoices = 
+                string[] priorityChoices = 
 				{
 					"-2",
 					"-1",
@@ -1126,14 +1124,14 @@ namespace TReX
                 m_flexGUI.AddVariable(VARIABLE_LOGGING_LEWIS, "true", new FlexValueConfig("true", "Web interface logging", "When enabled, the web interface will be logging to file.", CONFIG_CATEGORY_LOGGING, "checkbox", null));
 
                 // Advanced Audio Recording
-                m_flexGUI.AddVariable(VARIABLE_INPUT_PRIORITY, "1", new FlexValueConfig("1", "Audio input thread priority", "Thread priority for the audio input. The higher this value, the higher the priority of the input line processing. However, the system may become unstable when doing so ! Only change this value in case of realtime problems (i.e. sample losses in recorded file) ! Set to 0 for normal priority.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(restartChoices)));
+                m_flexGUI.AddVariable(VARIABLE_INPUT_PRIORITY, "1", new FlexValueConfig("1", "Audio input thread priority", "Thread priority for the audio input. The higher this value, the higher the priority of the input line processing. However, the system may become unstable when doing so ! Only change this value in case of realtime problems (i.e. sample losses in recorded file) ! Set to 0 for normal priority.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(priorityChoices)));
                 m_flexGUI.AddVariable(VARIABLE_INPUT_BUFFERSIZE, "32768", new FlexValueConfig("32768", "Input buffer size", "Input buffer size. The higher the buffer size, the lower the risk of sample loss, the higher the delay in the prelistening.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(bufferSizes)));
-                m_flexGUI.AddVariable(VARIABLE_STEREO_OUT_PRIORITY, "1", new FlexValueConfig("1", "Audio output thread priority", "Thread priority for the audio output device. The higher this value, the higher the priority of the audio output processing. However, the system may become unstable when setting a high value ! Only change this value in case of realtime problems (i.e. sample losses in audio output) ! Set to 0 for normal priority.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(restartChoices)));
+                m_flexGUI.AddVariable(VARIABLE_STEREO_OUT_PRIORITY, "1", new FlexValueConfig("1", "Audio output thread priority", "Thread priority for the audio output device. The higher this value, the higher the priority of the audio output processing. However, the system may become unstable when setting a high value ! Only change this value in case of realtime problems (i.e. sample losses in audio output) ! Set to 0 for normal priority.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(priorityChoices)));
                 m_flexGUI.AddVariable(VARIABLE_STEREO_OUT_BUFFERSIZE, "32768", new FlexValueConfig("32768", "Output buffer size", "Output buffer size. The higher the buffer size, the lower the risk of sample loss, the higher the delay in the prelistening.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(bufferSizes)));
                 // The value defaults of 16 and 256 differ from the config defaults of 32 and 512.
                 m_flexGUI.AddVariable(VARIABLE_BLOCKBUFFERCOUNT, "16", new FlexValueConfig("32", "Block buffers count", "The number of buffers in the circular buffers, used by the audio processing framework. The higher the buffer count, the lower the risk of sample loss, the higher the delay in the prelistening.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(blockBufferCounts)));
                 m_flexGUI.AddVariable(VARIABLE_BLOCKBUFFERSIZE, "256", new FlexValueConfig("512", "Block buffers size", "The size of the buffers in the circular buffers, used by the audio processing framework. The higher the buffer size, the lower the risk of sample loss, the higher the delay in the prelistening.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(blockBufferSizes)));
-                m_flexGUI.AddVariable(VARIABLE_MP3_PRIORITY, "1", new FlexValueConfig("1", "MP3 encoding thread priority", "Thread priority for MP3 encoding. The higher this value, the higher the priority of the MP3 encoding. However, the system may become unstable when setting a high value ! Only change this value in case of realtime problems (i.e. sample losses in audio files) ! Set to 0 for normal priority.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(restartChoices)));
+                m_flexGUI.AddVariable(VARIABLE_MP3_PRIORITY, "1", new FlexValueConfig("1", "MP3 encoding thread priority", "Thread priority for MP3 encoding. The higher this value, the higher the priority of the MP3 encoding. However, the system may become unstable when setting a high value ! Only change this value in case of realtime problems (i.e. sample losses in audio files) ! Set to 0 for normal priority.", CONFIG_CATEGORY_RECORDING_AUDIO_ADVANCED, "combobox", new ConfigData(priorityChoices)));
 
                 // View
                 m_flexGUI.AddVariable(VARIABLE_WINDOW_STATE, "Maximized", new FlexValueConfig("Maximized", "Remembers the application's main window state", "", null, null, null));
@@ -1166,8 +1164,7 @@ namespace TReX
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_KEY_SHIFT_NEEDED, "true", new FlexValueConfig("true", "SHIFT key down", "When enabled, the SHIFT key needs to be held down when hitting a shortcut key.", CONFIG_CATEGORY_PLAYBACK_SHORTCUTKEYS, "checkbox", null));
 				// The hook is created only to list the key names for the shortcut combo boxes.
 				FlexPlugInKeyboardHook keyboardHook = new FlexPlugInKeyboardHook(null, null);
-				string[] keyboardshortcuts = keyboardHook.GetKeyStringList(true, true);
-                ConfigData keyList = new ConfigData(keyboardshortcuts);
+                ConfigData keyList = new ConfigData(keyboardHook.GetKeyStringList(true, true));
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_KEY_VOLUME_DOWN, "[SUBTRACT]", new FlexValueConfig("[SUBTRACT]", "Volume down", "Hitting one of the given keys will decrease the output volume.", CONFIG_CATEGORY_PLAYBACK_SHORTCUTKEYS, "combobox", keyList));
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_KEY_VOLUME_UP, "[ADD]", new FlexValueConfig("[ADD]", "Volume up", "Hitting one of the given keys will increse the output volume.", CONFIG_CATEGORY_PLAYBACK_SHORTCUTKEYS, "combobox", keyList));
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_KEY_PLAY_PAUSE, "[RETURN][F5]", new FlexValueConfig("[RETURN][F5]", "Start/Pause", "Hitting one of the given keys will start/pause playback.", CONFIG_CATEGORY_PLAYBACK_SHORTCUTKEYS, "combobox", keyList));
@@ -1704,11 +1701,11 @@ namespace TReX
                 // label
                 if (control is System.Windows.Forms.Label)
                 {
-                    if (((System.Windows.Forms.Label)control).Tag != null)
+                    if (control.Tag != null)
                     {
                         // Only labels tagged exactly as headers receive the label image. When no
                         // label image is configured, their existing image is left alone.
-                        if (((string)((System.Windows.Forms.Label)control).Tag == "ColorPanelsHeader") || ((string)((System.Windows.Forms.Label)control).Tag == "ColorFormsHeader"))
+                        if (((string)control.Tag == "ColorPanelsHeader") || ((string)control.Tag == "ColorFormsHeader"))
                         {
                             if (m_imageLabels != null)
                             {
@@ -1806,7 +1803,6 @@ namespace TReX
 
             try
             {
-                System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(regPattern);
                 System.Text.RegularExpressions.Match regMatch = System.Text.RegularExpressions.Regex.Match(time, regPattern);
 
                 if (regMatch != null && regMatch.Success)
@@ -1883,7 +1879,6 @@ namespace TReX
 
             try
             {
-                System.Text.RegularExpressions.Regex regex = new System.Text.RegularExpressions.Regex(regPattern);
                 System.Text.RegularExpressions.Match regMatch = System.Text.RegularExpressions.Regex.Match(date, regPattern);
 
                 if (regMatch != null && regMatch.Success)
@@ -2354,12 +2349,11 @@ namespace TReX
         {
             try
             {
-                int difference;
-                Int32.TryParse(distance, out difference);
-                // The requested percentage is clamped to 10..90; the lower bound reuses
-                // MAX_INPUT_DEVICES (10) and the divisor below reuses MAX_CHANNELS (100) as plain
-                // numbers. A missing or unparsable distance gives 0, which is raised to 10.
-                difference = difference < MAX_INPUT_DEVICES ? MAX_INPUT_DEVICES : difference > 90 ? 90 : difference;
+                int percent;
+                Int32.TryParse(distance, out percent);
+                // The requested percentage is clamped to 10..90. A missing or unparsable distance
+                // gives 0, which is raised to 10.
+                percent = percent < 10 ? 10 : percent > 90 ? 90 : percent;
 
                 // An explicit "vertical" always selects vertical. A null orientation toggles the
                 // current orientation, and any other string selects horizontal.
@@ -2368,12 +2362,12 @@ namespace TReX
                     spc.Orientation = System.Windows.Forms.Orientation.Vertical;
                     // The result is a percentage of the width: a 1200 pixel wide container at 50
                     // gets a splitter distance of 600.
-                    spc.SplitterDistance = (spc.Width * difference) / MAX_CHANNELS;
+                    spc.SplitterDistance = (spc.Width * percent) / 100;
                 }
                 else
                 {
                     spc.Orientation = System.Windows.Forms.Orientation.Horizontal;
-                    spc.SplitterDistance = (spc.Height * difference) / MAX_CHANNELS;
+                    spc.SplitterDistance = (spc.Height * percent) / 100;
                 }
             }
             catch

@@ -129,18 +129,17 @@ namespace trex.src {
         public void ChangeSetting(string name, string value) {
             try
             {
-                // True means "no existing setting matched", so a new element is still needed.
-                bool foundSetting = true;
+                bool settingMissing = true;
                 foreach (XmlNode settingNode in _xmlDoc.SelectNodes(_applicationName + "Config/Settings/Setting"))
                 {
                     // Every element with a matching name is updated, not only the first.
                     if (settingNode.Attributes["Name"].Value == name)
                     {
                         settingNode.Attributes["Value"].Value = value;
-                        foundSetting = false;
+                        settingMissing = false;
                     }
                 }
-                if (foundSetting)
+                if (settingMissing)
                 {
                     XmlNode settingNode = _xmlDoc.CreateNode(XmlNodeType.Element, "Setting", "");
 

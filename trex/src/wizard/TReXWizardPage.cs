@@ -69,10 +69,10 @@ namespace trex.wizard
       }
     }
 
-    public void AddProgressItem(List<String> item)
+    public void AddProgressItem(List<String> items)
     {
       // Each string of the list becomes an item of its own.
-      lstProgress.Items.AddRange(item.ToArray());
+      lstProgress.Items.AddRange(items.ToArray());
     }
 
     /// <summary>
