@@ -73,7 +73,7 @@ namespace TReX
             this.addToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.substractTimestampSecondsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem9 = new System.Windows.Forms.ToolStripSeparator();
-            this.settingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.markerFilteringToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.timelineAppearanceToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.blockMarkersToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.webInterfaceToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -90,7 +90,7 @@ namespace TReX
             this.setupToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.interfaceToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem3 = new System.Windows.Forms.ToolStripSeparator();
-            this.aToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.audioSetupToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.recordingToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.toolStripMenuItem6 = new System.Windows.Forms.ToolStripSeparator();
             this.pluginsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
@@ -801,7 +801,7 @@ namespace TReX
             this.addToolStripMenuItem,
             this.substractTimestampSecondsToolStripMenuItem,
             this.toolStripMenuItem9,
-            this.settingsToolStripMenuItem,
+            this.markerFilteringToolStripMenuItem,
             this.timelineAppearanceToolStripMenuItem,
             this.blockMarkersToolStripMenuItem});
             this.markerToolStripMenuItem.Enabled = false;
@@ -822,19 +822,19 @@ namespace TReX
             this.substractTimestampSecondsToolStripMenuItem.Name = "substractTimestampSecondsToolStripMenuItem";
             this.substractTimestampSecondsToolStripMenuItem.Size = new System.Drawing.Size(241, 22);
             this.substractTimestampSecondsToolStripMenuItem.Text = "Substract timestamp seconds ...";
-            this.substractTimestampSecondsToolStripMenuItem.Click += new System.EventHandler(this.substractTimestampSecondsToolStripMenuItem_Click_1);
+            this.substractTimestampSecondsToolStripMenuItem.Click += new System.EventHandler(this.substractTimestampSecondsToolStripMenuItem_Click);
             // 
             // toolStripMenuItem9
             // 
             this.toolStripMenuItem9.Name = "toolStripMenuItem9";
             this.toolStripMenuItem9.Size = new System.Drawing.Size(238, 6);
             // 
-            // settingsToolStripMenuItem
+            // markerFilteringToolStripMenuItem
             // 
-            this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
-            this.settingsToolStripMenuItem.Size = new System.Drawing.Size(241, 22);
-            this.settingsToolStripMenuItem.Text = "Marker filtering ...";
-            this.settingsToolStripMenuItem.Click += new System.EventHandler(this.markerFilteringToolStripMenuItem_Click);
+            this.markerFilteringToolStripMenuItem.Name = "markerFilteringToolStripMenuItem";
+            this.markerFilteringToolStripMenuItem.Size = new System.Drawing.Size(241, 22);
+            this.markerFilteringToolStripMenuItem.Text = "Marker filtering ...";
+            this.markerFilteringToolStripMenuItem.Click += new System.EventHandler(this.markerFilteringToolStripMenuItem_Click);
             // 
             // timelineAppearanceToolStripMenuItem
             // 
@@ -946,7 +946,7 @@ namespace TReX
             this.setupToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.interfaceToolStripMenuItem,
             this.toolStripMenuItem3,
-            this.aToolStripMenuItem,
+            this.audioSetupToolStripMenuItem,
             this.recordingToolStripMenuItem,
             this.toolStripMenuItem6,
             this.pluginsToolStripMenuItem,
@@ -971,12 +971,12 @@ namespace TReX
             this.toolStripMenuItem3.Name = "toolStripMenuItem3";
             this.toolStripMenuItem3.Size = new System.Drawing.Size(176, 6);
             // 
-            // aToolStripMenuItem
+            // audioSetupToolStripMenuItem
             // 
-            this.aToolStripMenuItem.Name = "aToolStripMenuItem";
-            this.aToolStripMenuItem.Size = new System.Drawing.Size(179, 22);
-            this.aToolStripMenuItem.Text = "Audio ...";
-            this.aToolStripMenuItem.Click += new System.EventHandler(this.aToolStripMenuItem_Click);
+            this.audioSetupToolStripMenuItem.Name = "audioSetupToolStripMenuItem";
+            this.audioSetupToolStripMenuItem.Size = new System.Drawing.Size(179, 22);
+            this.audioSetupToolStripMenuItem.Text = "Audio ...";
+            this.audioSetupToolStripMenuItem.Click += new System.EventHandler(this.audioSetupToolStripMenuItem_Click);
             // 
             // recordingToolStripMenuItem
             // 
@@ -1370,7 +1370,7 @@ namespace TReX
         private System.Windows.Forms.ToolStripMenuItem addToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem substractTimestampSecondsToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripMenuItem9;
-        private System.Windows.Forms.ToolStripMenuItem settingsToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem markerFilteringToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem timelineAppearanceToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem blockMarkersToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem webInterfaceToolStripMenuItem;
@@ -1387,7 +1387,7 @@ namespace TReX
         private System.Windows.Forms.ToolStripMenuItem setupToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem interfaceToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripMenuItem3;
-        private System.Windows.Forms.ToolStripMenuItem aToolStripMenuItem;
+        private System.Windows.Forms.ToolStripMenuItem audioSetupToolStripMenuItem;
         private System.Windows.Forms.ToolStripMenuItem recordingToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripMenuItem6;
         private System.Windows.Forms.ToolStripMenuItem pluginsToolStripMenuItem;

@@ -440,7 +440,7 @@ namespace TReX
             Config("interface", 700, 700, "Interface", false);
         }
 
-        private void aToolStripMenuItem_Click(object sender, EventArgs e)
+        private void audioSetupToolStripMenuItem_Click(object sender, EventArgs e)
         {
             Config("recording-audio", 700, 700, "Audio", false);
             m_trex.SetGUIColors(pnlChannels);
@@ -499,7 +499,7 @@ namespace TReX
         }
 
 
-        private void substractTimestampSecondsToolStripMenuItem_Click_1(object sender, EventArgs e)
+        private void substractTimestampSecondsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             m_trex.SetSubstractTimestampSeconds();
         }

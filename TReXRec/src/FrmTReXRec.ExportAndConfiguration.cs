@@ -41,7 +41,7 @@ namespace TReX
             try
             {
                 // Get the settings from the central settings (latest) if applicable
-                bool useCentralSettings = (bool)m_trex.m_flexGUI.GetVariableBoolValue("useCentralSettings");
+                bool useCentralSettings = m_trex.m_flexGUI.GetVariableBoolValue("useCentralSettings");
                 if (!useCentralSettings)
                 {
                     logger.Trace("Silent export cancelled due to central settings not enabled");
@@ -536,15 +536,15 @@ namespace TReX
                     markerOffset -= new TimeSpan(0, 0, m_markerSubstractTime);
                     if (markerOffset.TotalSeconds < 0)
                     {
-                        markerOffset = new TimeSpan(0, 0, 0);
+                        markerOffset = TimeSpan.Zero;
                     }
                     // old marker
-                    Marker as_userMarker = m_trex.AddUserMarker(m_trex.GetTime(m_markerSubstractTime), m_trex.GetTimeOffset(m_markerSubstractTime));
+                    Marker userMarker = m_trex.AddUserMarker(m_trex.GetTime(m_markerSubstractTime), m_trex.GetTimeOffset(m_markerSubstractTime));
                     // The marker is copied into the old recording only when the main add call
                     // returned one.
-                    if (as_userMarker != null)
+                    if (userMarker != null)
                     {
-                        m_oldRecording.MarkerList.Add(as_userMarker.Type, as_userMarker.ID, as_userMarker.Name, as_userMarker.Info, now, markerOffset, true);
+                        m_oldRecording.MarkerList.Add(userMarker.Type, userMarker.ID, userMarker.Name, userMarker.Info, now, markerOffset, true);
                     }
                 }
                 else
@@ -969,7 +969,7 @@ namespace TReX
                 if (m_trex.LicenseApplication.WebServer)
                 {
                     // start only if the software settings is allow to do so
-                    if (!b_checkSetting || (bool)m_trex.m_b_httpServer)
+                    if (!b_checkSetting || m_trex.m_b_httpServer)
                     {
                         m_lewis = new FlexPlugInLewis(this, null);
                         m_lewis.ParseAllFileTypes = true;
@@ -982,7 +982,7 @@ namespace TReX
                             }
                         }
                         logger.Info("Starting webservice ...");
-                        m_lewis.Start(0, (int)m_trex.m_httpServerPort, ".");
+                        m_lewis.Start(0, m_trex.m_httpServerPort, ".");
                     }
                 }
             }

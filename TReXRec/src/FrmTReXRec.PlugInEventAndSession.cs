@@ -19,7 +19,7 @@ namespace TReX
         #region Overrides 
 
         /// <summary>
-        /// ::FlexPlugInEvent implements the callback for FLEX IlexPlugInInterface interface
+        /// FlexPlugInEvent implements the callback of the IFlexPlugIn interface
         /// </summary>
         /// <param name="flexPlugIn">The plugIn from which this event comes</param>
         /// <param name="pluginEvent">The string that identifies the event</param>
@@ -626,7 +626,7 @@ namespace TReX
             try
             {
                 // The previous session is replaced without being saved here.
-                m_session = new Session((ITimeLine)this);
+                m_session = new Session(this);
 
                 FillTreeViewWithDummyRecording();
                 // Session creation can run off the UI thread, so changes to control visibility are
@@ -663,10 +663,10 @@ namespace TReX
                 // Prefixing with an empty string turns a null default into text, so TryParse fails
                 // and the controls are hidden.
                 string inputValueStringSR = "" + sessionFieldDefSummaryrecords.DefaultValue;
-                bool tempval;
-                if (bool.TryParse(inputValueStringSR, out tempval))
+                bool b_summaryRecords;
+                if (bool.TryParse(inputValueStringSR, out b_summaryRecords))
                 {
-                    if (tempval == true)
+                    if (b_summaryRecords == true)
                     {
                         btnRecordingSplit.Visible = true;
                         lblExportSR.Visible = true;
@@ -699,7 +699,7 @@ namespace TReX
             {
                 // The new recording is appended to the current session. If no session has been
                 // created, this throws and the method returns false.
-                m_recording = (Recording)m_session.RecordingList.Add(new Recording((ITimeLine)this));
+                m_recording = (Recording)m_session.RecordingList.Add(new Recording(this));
                 foreach (SessionFieldDefinition fdDef in m_sessionDefinition.SessionFieldDefinitionList)
                 {
                     logger.Trace("Adding session field definition " + fdDef.Name + " to the new recording");
@@ -711,7 +711,7 @@ namespace TReX
                 {
                     // One track is made per channel, named from the channel field defaults.
                     // ChannelFieldList must hold at least m_channels entries, or the index throws.
-                    m_recording.TrackList.Add(new Track((ITimeLine)this, (String)((SessionFieldDefinition)m_sessionDefinition.ChannelFieldList[i]).DefaultValue));
+                    m_recording.TrackList.Add(new Track(this, (String)((SessionFieldDefinition)m_sessionDefinition.ChannelFieldList[i]).DefaultValue));
                 }
 
                 // The timeline starts at midnight of today, so times on it match the time of day.
@@ -831,7 +831,7 @@ namespace TReX
                     m_session.SessionFile = tempMarkerFile;
                 }
 
-                string fileExtension = m_trex.m_flexGUI.GetVariableStringValue("fileFormat".ToString());
+                string fileExtension = m_trex.m_flexGUI.GetVariableStringValue("fileFormat");
                 for (int i = 0; i <= m_trex.m_channels - 1; i++)
                 {
                     Track tTrack = (Track)m_recording.TrackList[i];
@@ -851,7 +851,7 @@ namespace TReX
                         }
                         else
                         {
-                            tFile = (Media)tTrack.MediaList.Add(new Media((ITimeLine)this));
+                            tFile = (Media)tTrack.MediaList.Add(new Media(this));
                         }
                         
                         if (m_trex.m_flexGUI.GetVariableBoolValue("useCentralSettings")
@@ -917,8 +917,8 @@ namespace TReX
         {
             try
             {
-                Session dummySession = new Session((ITimeLine)this);
-                Recording dummyRecording = (Recording)dummySession.RecordingList.Add(new Recording((ITimeLine)this));
+                Session dummySession = new Session(this);
+                Recording dummyRecording = (Recording)dummySession.RecordingList.Add(new Recording(this));
                 string startDate = DateTime.Today.Year.ToString("0000") + "-" + DateTime.Today.Month.ToString("00") + "-" + DateTime.Today.Day.ToString("00");
                 string startTime = m_trex.GetTimeString();
                 dummyRecording.Duration = new TimeSpan();
@@ -1018,7 +1018,7 @@ namespace TReX
                     return false;
                 }
 
-                String[] tStrings = new String[m_recording.TrackList.Count];
+                String[] channelFileList = new String[m_recording.TrackList.Count];
                 for (int i = 0; i < m_recording.TrackList.Count; i++)
                 {
                     Track tTrack = (Track)m_recording.TrackList[i];
@@ -1044,9 +1044,9 @@ namespace TReX
 
                     // The channel file list keeps one entry per track position, with null for
                     // unnamed tracks.
-                    tStrings[i] = tTrack.MediaList.Count > 0 ? ((Media)tTrack.MediaList[0]).FileName : null;
+                    channelFileList[i] = tTrack.MediaList.Count > 0 ? ((Media)tTrack.MediaList[0]).FileName : null;
                 }
-                m_recording.ChannelFileList = tStrings;
+                m_recording.ChannelFileList = channelFileList;
 
                 // The offset counter is reset so the first output.offset event of the new
                 // recording is accepted.

@@ -130,9 +130,9 @@ namespace TReX
 
                 // Counts elapsed overlap in 100 ms steps so the split handler can sleep only for
                 // whatever part of the overlap the main timer has not already covered.
-                System.Windows.Forms.Timer overlapTimer2 = new System.Windows.Forms.Timer();
-                overlapTimer2.Interval = 100;
-                overlapTimer2.Tick += delegate(Object o, System.EventArgs e) 
+                System.Windows.Forms.Timer overlapCounterTimer = new System.Windows.Forms.Timer();
+                overlapCounterTimer.Interval = 100;
+                overlapCounterTimer.Tick += delegate(Object o, System.EventArgs e) 
                     {   
                         m_currentOverlapInMiliseconds += 100;
                     };
@@ -206,11 +206,11 @@ namespace TReX
                 overlapTimerContext.oldMarkerFileNameToBeExported = oldMarkerFileNameToBeExported;
                 overlapTimerContext.oldArchiveNamesToBeExported = oldArchiveNamesToBeExported;
                 overlapTimerContext.overlapTimer = overlapTimer;
-                overlapTimerContext.overlapTimer2 = overlapTimer2;
+                overlapTimerContext.overlapCounterTimer = overlapCounterTimer;
                 overlapTimer.Tick += new EventHandler(overlapTimerContext.OnOverlapTimerElapsed);
                 
                 overlapTimer.Start();
-                overlapTimer2.Start();                
+                overlapCounterTimer.Start();                
                 return true;
             }            
             catch (Exception excp)
@@ -292,14 +292,14 @@ namespace TReX
         {
             try
             {              
-                int idoutput = 1001;
+                int idinput = 1001;
                 for (int i = 1; i <= m_trex.m_inputs; i++)
                 {
-                    this.m_trex.m_audioMatrix.IOEnableBufferEvent(idoutput, "bufempty", true);
-                    this.m_trex.m_audioMatrix.IOEnableBufferEvent(idoutput, "buffull", true);
-                    this.m_trex.m_audioMatrix.IOEnableBufferEvent(idoutput, "skip", true);
+                    this.m_trex.m_audioMatrix.IOEnableBufferEvent(idinput, "bufempty", true);
+                    this.m_trex.m_audioMatrix.IOEnableBufferEvent(idinput, "buffull", true);
+                    this.m_trex.m_audioMatrix.IOEnableBufferEvent(idinput, "skip", true);
 
-                    idoutput++;
+                    idinput++;
                 }
                 foreach (Slider slider in this.m_inputSliderList)
                 {
@@ -342,8 +342,8 @@ namespace TReX
                         }
 
                         //Start recording..Only start recording if files names are not null!
-                        int suffixedOutputID = 101;
-                        int normalOutputID = 6001;
+                        int outputID = 101;
+                        int alternateOutputID = 6001;
                         for (int i = 1; i <= m_trex.m_channels; i++)
                         {
                             if (channelFileList[i - 1] != null && !"".Equals(channelFileList[i - 1]))
@@ -358,9 +358,7 @@ namespace TReX
                                     {
                                         Directory.CreateDirectory(fileInfo.DirectoryName);
                                     }
-                                    string fileName = (string)channelFileList[i - 1];
-                                    Int32 pos = fileName.LastIndexOf('.') + 1;
-                                    String ext = fileName.Substring(pos, fileName.Length - pos);
+                                    string fileName = channelFileList[i - 1];
 
                                     // Check for use of alternate output
                                     // copy current recording file to alternate output when currentrecording has normal output set.               
@@ -372,37 +370,37 @@ namespace TReX
 
                                         if (currentMedia.OutputIdRange == Media.OutputRange.NORMAL)
                                         {
-                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (suffixedOutputID) + @" name=newfilename value=""" + fileName + @"""/]");
-                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (normalOutputID) + @" name=newfilename value=""" + " " + @"""/]");
+                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (outputID) + @" name=newfilename value=""" + fileName + @"""/]");
+                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (alternateOutputID) + @" name=newfilename value=""" + " " + @"""/]");
                                         }
                                         else
                                         {
-                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (normalOutputID) + @" name=newfilename value=""" + fileName + @"""/]");
-                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (suffixedOutputID) + @" name=newfilename value=""" + " " + @"""/]");
+                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (alternateOutputID) + @" name=newfilename value=""" + fileName + @"""/]");
+                                            this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (outputID) + @" name=newfilename value=""" + " " + @"""/]");
                                         }
                                     }
                                     else // To all filelist, copy current recording file
                                     {
-                                        this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (suffixedOutputID) + @" name=newfilename value=""" + fileName + @"""/]");
-                                        this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (normalOutputID) + @" name=newfilename value=""" + " " + @"""/]");
+                                        this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (outputID) + @" name=newfilename value=""" + fileName + @"""/]");
+                                        this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + (alternateOutputID) + @" name=newfilename value=""" + " " + @"""/]");
                                     }
                                 }
                                 // Both outputs of channel i are linked to the same id, 10*i+3 (13
                                 // for channel 1, 23 for channel 2), so either one can carry that
                                 // channel's signal.
-                                this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + suffixedOutputID + @" name=idlink value=" + (10 * i + 3) + @"/]");
-                                this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + normalOutputID + @" name=idlink value=" + (10 * i + 3) + @"/]");
+                                this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + outputID + @" name=idlink value=" + (10 * i + 3) + @"/]");
+                                this.m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + alternateOutputID + @" name=idlink value=" + (10 * i + 3) + @"/]");
                             }
-                            suffixedOutputID++;
-                            normalOutputID++;
+                            outputID++;
+                            alternateOutputID++;
                         }
                         ResetInputBufferErrors();
                         return true;
 
                     case RECORDING_STATE.RECORDING_STOP:		// Stop
 
-                        suffixedOutputID = 101;
-                        normalOutputID = 6001;
+                        outputID = 101;
+                        alternateOutputID = 6001;
                         for (int i = 1; i <= m_trex.m_channels; i++)
                         {
                             // Only null is skipped here, unlike start, so channels with an empty
@@ -413,14 +411,14 @@ namespace TReX
                                 {
                                     // Stop writing by settings paused and setting temporary file name
 
-                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + suffixedOutputID + @" name=pause value=false/]"))
+                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + outputID + @" name=pause value=false/]"))
                                         this.m_trex.ApplicationError("Error", "Error while closing file writers");
-                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + suffixedOutputID + @" name=newfilename value=""" + " " + @"""/]"))
+                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + outputID + @" name=newfilename value=""" + " " + @"""/]"))
                                         this.m_trex.ApplicationError("Error", "Error while closing file writers");
 
-                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + normalOutputID + @" name=pause value=false/]"))
+                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + alternateOutputID + @" name=pause value=false/]"))
                                         this.m_trex.ApplicationError("Error", "Error while closing file writers");
-                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + normalOutputID + @" name=newfilename value=""" + " " + @"""/]"))
+                                    if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(@"[outputparamset idoutput=" + alternateOutputID + @" name=newfilename value=""" + " " + @"""/]"))
                                         this.m_trex.ApplicationError("Error", "Error while closing file writers");
                                     
                                 }
@@ -431,8 +429,8 @@ namespace TReX
                                     this.m_frmRecordStatus.SetChannel(i, System.Drawing.Color.Black, System.Drawing.Color.White);
                                 }
                             }
-                            suffixedOutputID++;
-                            normalOutputID++;
+                            outputID++;
+                            alternateOutputID++;
                         }
 
                         m_recordingTime = 0;
@@ -504,7 +502,7 @@ namespace TReX
 
                 if (button.InvokeRequired)
                 {
-                    button.BeginInvoke((EventHandler)delegate(Object e, System.EventArgs o)
+                    button.BeginInvoke((EventHandler)delegate(Object o, System.EventArgs e)
                         {
                             this.SetButtonState(button, b_enabled, state);
                         });
@@ -528,7 +526,7 @@ namespace TReX
             {
                 if (mnuMain.InvokeRequired)
                 {
-                    mnuMain.BeginInvoke((EventHandler)delegate(Object e, System.EventArgs o)
+                    mnuMain.BeginInvoke((EventHandler)delegate(Object o, System.EventArgs e)
                         {
                             this.SetMenuItemState(mi, b_enabled);
                         });
@@ -731,7 +729,7 @@ namespace TReX
 
                         // When the pause replaces a VOX pause the outputs are already paused, so
                         // only the display is changed.
-                        if (!this.RecordingGo(state, (m_recordingState == RECORDING_STATE.RECORDING_PAUSE_VOX?true:false)))
+                        if (!this.RecordingGo(state, m_recordingState == RECORDING_STATE.RECORDING_PAUSE_VOX))
                             return false;
 
                         if (state == RECORDING_STATE.RECORDING_PAUSE)
@@ -785,7 +783,7 @@ namespace TReX
 
                         if(this.InvokeRequired)
                         {
-                            this.Invoke((EventHandler)delegate(Object e, System.EventArgs o)
+                            this.Invoke((EventHandler)delegate(Object o, System.EventArgs e)
                             {
                                 this.PrepareToSwitchMonitor(false, false);
                             });
@@ -882,11 +880,11 @@ namespace TReX
                 // Reset the vox blocks when recording starts or restarts
                 if (m_recordingState == RECORDING_STATE.RECORDING_START || m_recordingState == RECORDING_STATE.RECORDING_RESTART)
                 {
-                    int outputId = 11 + BLOCK_ID_LD2;
+                    int voxBlockID = 11 + BLOCK_ID_LD2;
                     for (int channel = 1; channel <= m_trex.m_channels; channel++)
                     {
-                        m_trex.m_audioMatrix.ApfBlockSetParam(outputId, "vox", "anything ...");
-                        outputId = outputId + 10;
+                        m_trex.m_audioMatrix.ApfBlockSetParam(voxBlockID, "vox", "anything ...");
+                        voxBlockID = voxBlockID + 10;
                     }
                 }
 

@@ -60,7 +60,7 @@ namespace TReX
             public ArrayList oldFileNamesToBeExported;
             public string oldMarkerFileNameToBeExported;
             public Dictionary<string, List<string>> oldArchiveNamesToBeExported;
-            public System.Windows.Forms.Timer overlapTimer2;
+            public System.Windows.Forms.Timer overlapCounterTimer;
             public int outputID;
             public int alternateOutputID;
             public System.Windows.Forms.Timer overlapTimer;
@@ -70,7 +70,7 @@ namespace TReX
                 // Both timers are stopped first so this handler runs once per overlap, even if the
                 // second timer was due to fire as well.
                 overlapTimer.Stop();
-                overlapTimer2.Stop();
+                overlapCounterTimer.Stop();
 
                 // The recording time restarts at the length of the overlap, in milliseconds. For
                 // example, 30 overlap seconds give 30000.
@@ -353,7 +353,7 @@ namespace TReX
         /// </summary>
         public override void ThreadExport(Object param)
         {
-            ArrayList fileNameToBeExported = new ArrayList();
+            ArrayList zipFileNames = new ArrayList();
             int usedFileSize = 0;
             int totalFileSize = 0;
             // Update status
@@ -397,7 +397,7 @@ namespace TReX
                         }
 
                         logger.Info("Successfully created ZIP archive " + kvp.Key);
-                        fileNameToBeExported.Add(kvp.Key);
+                        zipFileNames.Add(kvp.Key);
                     }
                     catch (Exception ex)
                     {
@@ -434,7 +434,7 @@ namespace TReX
                 {
                     // With archiving on, only the archives are measured and copied; otherwise the
                     // channel files plus the marker file are.
-                    totalFileSize = m_trex.DetermineTotalExportFileSize(fileNameToBeExported);
+                    totalFileSize = m_trex.DetermineTotalExportFileSize(zipFileNames);
                 }
                 else
                 {
@@ -443,11 +443,11 @@ namespace TReX
                 m_frmTReXRec.UpdateExportStatus(m_id, false, true, totalFileSize, usedFileSize, m_startTime);
 
                 // Determine retries
-                int maxRetries = 1 + m_maxretries;
+                int maxAttempts = 1 + m_maxretries;
 
-                // Retry export timeout times
+                // Try the export up to maxAttempts times
                 bool success = false;
-                for (int retryIdx = 1; retryIdx <= maxRetries; retryIdx++)
+                for (int attempt = 1; attempt <= maxAttempts; attempt++)
                 {
                     // Break if last export was successfull
                     if (success)
@@ -462,7 +462,7 @@ namespace TReX
                     m_frmTReXRec.UpdateExportStatus(m_id, false, true, totalFileSize, usedFileSize, m_startTime);
 
                     // Log exceptions
-                    logger.Trace("Attempt #" + retryIdx + " to export to SMB share");
+                    logger.Trace("Attempt #" + attempt + " to export to SMB share");
                     try
                     {
                         // Open connection with network folder
@@ -475,7 +475,7 @@ namespace TReX
                         // Copy all files in the channelFileNames ArrayList to the SMB share
                         if (m_archive)
                         {
-                            CopyFilesToSMBShare(m_directory, fileNameToBeExported, ref usedFileSize, ref totalFileSize);
+                            CopyFilesToSMBShare(m_directory, zipFileNames, ref usedFileSize, ref totalFileSize);
                         }
                         else
                         {
@@ -494,7 +494,7 @@ namespace TReX
                         // Set export success indicator
                         success = true;
 
-                        logger.Trace("Export attempt #" + retryIdx + " succeeded");
+                        logger.Trace("Export attempt #" + attempt + " succeeded");
 
                         // This one-second pause runs only after a successful attempt.
                         Thread.Sleep(1000);
@@ -502,7 +502,7 @@ namespace TReX
                     catch (Exception ex)
                     {
                         logger.ErrorException("Exception occured during silent SMB export: " + ex.Message, ex);
-                        logger.Warn("Export attempt #" + retryIdx + " failed");
+                        logger.Warn("Export attempt #" + attempt + " failed");
                         // The share is disconnected after a failed attempt, so the next attempt
                         // connects again from scratch.
                         PinvokeWindowsNetworking.disconnectRemote(m_smbpath);
@@ -596,10 +596,10 @@ namespace TReX
     
     #endregion
 
-    #region SilentFTPExport
+    #region SilentFTPUpload
     
     /// <summary>
-    /// Summary description for SilentFTPExport Class.
+    /// Summary description for SilentFTPUpload Class.
     /// </summary>
     public class SilentFTPUpload : SilentExport, IFtpEvent
     {
@@ -617,7 +617,7 @@ namespace TReX
         public override void ThreadExport(Object param)
         {
             FtpClient ftpClient = new FtpClient();
-            ArrayList fileNameToBeExported = new ArrayList();
+            ArrayList zipFileNames = new ArrayList();
             int usedFileSize = 0;
             int totalFileSize = 0;
 
@@ -655,7 +655,7 @@ namespace TReX
                         }
 
                         logger.Info("Successfully created ZIP archive " + kvp.Key);
-                        fileNameToBeExported.Add(kvp.Key);
+                        zipFileNames.Add(kvp.Key);
                     }
                     catch (Exception e)
                     {
@@ -690,7 +690,7 @@ namespace TReX
                 // Determine export file size
                 if (m_archive)
                 {
-                    totalFileSize = m_trex.DetermineTotalExportFileSize(fileNameToBeExported);
+                    totalFileSize = m_trex.DetermineTotalExportFileSize(zipFileNames);
                 }
                 else
                 {
@@ -699,11 +699,11 @@ namespace TReX
                 m_frmTReXRec.UpdateExportStatus(m_id, false, true, totalFileSize, usedFileSize, m_startTime);
 
                 // Determine retries
-                int maxRetries = 1 + m_maxretries;
+                int maxAttempts = 1 + m_maxretries;
 
-                // Retry export timeout times
+                // Try the export up to maxAttempts times
                 bool success = false;
-                for (int retryIdx = 1; retryIdx <= maxRetries; retryIdx++)
+                for (int attempt = 1; attempt <= maxAttempts; attempt++)
                 {
                     // Break if last export was successfull
                     if (success)
@@ -718,7 +718,7 @@ namespace TReX
                     m_frmTReXRec.UpdateExportStatus(m_id, false, true, totalFileSize, usedFileSize, m_startTime);
 
                     // Log exceptions
-                    logger.Trace("Attempt #" + retryIdx + " to export to FTP server");
+                    logger.Trace("Attempt #" + attempt + " to export to FTP server");
                     try
                     {
                         // Open connection with network folder
@@ -731,7 +731,7 @@ namespace TReX
                         if (ret != FTP_ERR.FTP_OK && ret != FTP_ERR.FTP_ERR_ALREADY_OPEN)
                         {
                             logger.Warn("Failed to open connection with FTP server " + m_ip + " on port " + m_port);
-                            logger.Warn("Export attempt #" + retryIdx + " failed");
+                            logger.Warn("Export attempt #" + attempt + " failed");
                         }
                         else
                         {
@@ -744,7 +744,7 @@ namespace TReX
                             if (ftpClient.Login(m_user, m_password) != FTP_ERR.FTP_OK)
                             {
                                 logger.Warn("Failed to login on FTP server " + m_ip + " on port " + m_port + " with username " + m_user);
-                                logger.Warn("Export attempt #" + retryIdx + " failed");
+                                logger.Warn("Export attempt #" + attempt + " failed");
                             }
                             else
                             {
@@ -753,7 +753,7 @@ namespace TReX
                                 // Copy all files in the channelFileNames ArrayList to the FTP server
                                 if (m_archive)
                                 {
-                                    UploadFilesToFtpServer(ftpClient, m_directory, fileNameToBeExported, ref usedFileSize, ref totalFileSize);
+                                    UploadFilesToFtpServer(ftpClient, m_directory, zipFileNames, ref usedFileSize, ref totalFileSize);
                                 }
                                 else
                                 {
@@ -768,7 +768,7 @@ namespace TReX
                                 // Set export success indicator
                                 success = true;
 
-                                logger.Trace("Export attempt #" + retryIdx + " succeeded");
+                                logger.Trace("Export attempt #" + attempt + " succeeded");
 
                                 Thread.Sleep(1000);
                             }
@@ -783,7 +783,7 @@ namespace TReX
                     catch (Exception exc)
                     {
                         logger.ErrorException("Exception occured during silent FTP export: " + exc.Message, exc);
-                        logger.Warn("Export attempt #" + retryIdx + " failed");
+                        logger.Warn("Export attempt #" + attempt + " failed");
                         if (ftpClient.IsConnected())
                         {
                             ftpClient.Close();
@@ -852,14 +852,14 @@ namespace TReX
                     // Change directory to root first
                     ftpClient.Command(m_changedirectorycommand + " /", null);
 
-                    foreach (string directortytemplatepart in directorytemplateparts)
+                    foreach (string directorytemplatepart in directorytemplateparts)
                     {
-                        if (directortytemplatepart != null && directortytemplatepart.Trim().Length > 0)
+                        if (directorytemplatepart != null && directorytemplatepart.Trim().Length > 0)
                         {
                             // Create remote directory if necessary
-                            ftpClient.Command(m_makedirectorycommand + " " + directortytemplatepart, null);
+                            ftpClient.Command(m_makedirectorycommand + " " + directorytemplatepart, null);
                             // Change directory
-                            ftpClient.Command(m_changedirectorycommand + " " + directortytemplatepart, null);
+                            ftpClient.Command(m_changedirectorycommand + " " + directorytemplatepart, null);
                         }
                     }
                 }

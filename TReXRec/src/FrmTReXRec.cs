@@ -102,7 +102,7 @@ namespace TReX
 		private bool m_b_showConfirmationboxOnStopRecording;
 		private bool m_b_showConfirmationboxOnSplitRecording;
 		private int m_overlapWhenSplitting;
-		private int m_markerSubstractTime { get { return m_trex.m_markerSubstractTime; } set { m_trex.m_markerSubstractTime = value; } } // one value with the menu's
+		private int m_markerSubstractTime { get { return m_trex.m_markerSubstractTime; } set { m_trex.m_markerSubstractTime = value; } } // kept by TReX, whose SetSubstractTimestampSeconds sets it
 		private System.ComponentModel.CancelEventHandler m_cbo_Validating;
 		private System.Collections.Generic.Dictionary<string, object> m_sessionFieldDefinitionValues;
 		private System.Collections.Generic.Dictionary<string, object> m_channelFieldDefinitionValues;
@@ -155,7 +155,7 @@ namespace TReX
 
 				int blockbuffercount = m_trex.m_flexGUI.GetVariableIntValue("blockBufferCount");
 				int blockbuffersize = m_trex.m_flexGUI.GetVariableIntValue("blockBufferSize");
-				int inputpriority = m_trex.m_flexGUI.GetVariableIntValue("inputPriority".ToString());
+				int inputpriority = m_trex.m_flexGUI.GetVariableIntValue("inputPriority");
 				int mindsbuffersize = m_trex.m_flexGUI.GetVariableIntValue("inputBuffersize");
 
 				if (!CheckInputs())
@@ -231,11 +231,11 @@ namespace TReX
 					{
 						if (!b_networkInput)
 						{	// This configuration has an audio or streaming input card
-							String fnblahblah = "[inputadd idinput=" + objectID + " idlink=" + objectID + " channels=" + nBlocks + " type=audio device=\"" + deviceName + "\" input=\"" + deviceIO + "\" apitype=" + (apitype) + " priority=" + inputpriority + " volume=" + volume + " mindsbuffersize=" + mindsbuffersize + "/]";
-							if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(fnblahblah))
+							String inputConfigString = "[inputadd idinput=" + objectID + " idlink=" + objectID + " channels=" + nBlocks + " type=audio device=\"" + deviceName + "\" input=\"" + deviceIO + "\" apitype=" + (apitype) + " priority=" + inputpriority + " volume=" + volume + " mindsbuffersize=" + mindsbuffersize + "/]";
+							if (!m_trex.m_audioMatrix.IODeSerializeConfiguration(inputConfigString))
 							{
 								ApplicationErrorWithAudioMatrixConfig("Error during audio initialization.",
-									"An error occured during the initialization of analog audio input line " + i.ToString() + "! Please check the selected audio input line. (" + fnblahblah + ")");
+									"An error occured during the initialization of analog audio input line " + i.ToString() + "! Please check the selected audio input line. (" + inputConfigString + ")");
 								return false;
 							}
 
@@ -387,8 +387,8 @@ namespace TReX
 				int outputIdForRecordedAudio = 101;
 				int outputIdForUnlimitedRecordedAudio = 6001;
 
-				int mp3priority = m_trex.m_flexGUI.GetVariableIntValue("mp3Priority".ToString());
-				string fileformat = m_trex.m_flexGUI.GetVariableStringValue("fileFormat".ToString());
+				int mp3priority = m_trex.m_flexGUI.GetVariableIntValue("mp3Priority");
+				string fileformat = m_trex.m_flexGUI.GetVariableStringValue("fileFormat");
 
 				string serializeCommand = "";
 
@@ -770,11 +770,11 @@ namespace TReX
 
 							/* We can exploit that fact that TReX calculates the VU => Play the file
 							 * until (nearly) the end. Let's see... */
-							double wtf = this.m_audiofileMS - 5000;
-							if (wtf < 0)
+							double playFromMS = this.m_audiofileMS - 5000;
+							if (playFromMS < 0)
 							{
 								this.m_prelistenFileTimer = new System.Timers.Timer();
-								this.m_prelistenFileTimer.Interval = -wtf;
+								this.m_prelistenFileTimer.Interval = -playFromMS;
 								// Removing the handler first keeps it from being attached twice.
 								this.m_prelistenFileTimer.Elapsed -=
 									new System.Timers.ElapsedEventHandler(m_prelistenFileTimer_Elapsed);
@@ -785,7 +785,7 @@ namespace TReX
 							}
 							else
 							{
-								TimeSpan atLeast5SecondsBeforeEnd = TimeSpan.FromMilliseconds(wtf);
+								TimeSpan atLeast5SecondsBeforeEnd = TimeSpan.FromMilliseconds(playFromMS);
 								argList.Add("recordinghours", atLeast5SecondsBeforeEnd.Hours.ToString());
 								argList.Add("recordingminutes", atLeast5SecondsBeforeEnd.Minutes.ToString());
 								argList.Add("recordingseconds", atLeast5SecondsBeforeEnd.Seconds.ToString());
