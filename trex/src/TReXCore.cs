@@ -1194,9 +1194,8 @@ namespace TReX
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_PEDAL_CONTROL + 1, PLAYER_ACTION.FAST_FORWARD.ToString(), new FlexValueConfig(PLAYER_ACTION.NONE.ToString(), "Action for pedal control 1", "Select the action which has to be invoked when pedal control 1 on the footpedal is activated", CONFIG_CATEGORY_PLAYBACK_PEDAL, "combobox", new ConfigData(playerActions)));
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_PEDAL_CONTROL + 2, PLAYER_ACTION.PLAY_PAUSE.ToString(), new FlexValueConfig(PLAYER_ACTION.NONE.ToString(), "Action for pedal control 2", "Select the action which has to be invoked when pedal control 2 on the footpedal is activated", CONFIG_CATEGORY_PLAYBACK_PEDAL, "combobox", new ConfigData(playerActions)));
 				m_flexGUI.AddVariable(VARIABLE_PLAYBACK_PEDAL_CONTROL + 3, PLAYER_ACTION.BACK.ToString(), new FlexValueConfig(PLAYER_ACTION.NONE.ToString(), "Action for pedal control 3", "Select the action which has to be invoked when pedal control 3 on the footpedal is activated", CONFIG_CATEGORY_PLAYBACK_PEDAL, "combobox", new ConfigData(playerActions)));
-                // Pedal variables are created up to 10, with MAX_INPUT_DEVICES reused as the pedal
-                // count. This loop adds pedal controls 4..10.
-                for (int i = 3; i < MAX_INPUT_DEVICES; i++)
+                // Pedal variables are created up to 10. This loop adds pedal controls 4..10.
+                for (int i = 3; i < 10; i++)
                 {
                     m_flexGUI.AddVariable(VARIABLE_PLAYBACK_PEDAL_CONTROL + (i + 1).ToString(), PLAYER_ACTION.NONE.ToString(), new FlexValueConfig(PLAYER_ACTION.NONE.ToString(), "Action for pedal control " + (i + 1).ToString(), "Select the action which has to be invoked when pedal control " + (i + 1).ToString() + " on the footpedal is activated", CONFIG_CATEGORY_PLAYBACK_PEDAL, "combobox", new ConfigData(playerActions)));
                 }
